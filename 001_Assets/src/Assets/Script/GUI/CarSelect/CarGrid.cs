@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class CarGrid : MonoBehaviour {
+	GameObject[] cars;
+
+	// Use this for initialization
+	void Start () {
+		GetComponent<UICenterOnChild>().onCenter = new UICenterOnChild.OnCenterCallback(Centered);
+
+		cars = new GameObject[transform.childCount];
+		for(int i=0; i<cars.Length; i++){
+			cars[i] = transform.GetChild(i).gameObject;
+		}
+	}
+
+	public void Centered(GameObject go) {
+		foreach(GameObject ch in cars){
+			TweenScale.Begin(ch, 0.1f, Vector3.one);
+		}
+
+		TweenScale.Begin (go, 0.1f, Vector3.one * 1.25f);
+
+		MenuManager.ins.CarSelected(go);
+	}
+}
