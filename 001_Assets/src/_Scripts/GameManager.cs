@@ -337,7 +337,7 @@ public class GameManager : MonoBehaviour
 			index = Random.Range(0, lanes.Length);
 			yield return new WaitForEndOfFrame();
 		}
-		if (lanes[index].state == RoadLane.States.Empty || lanes[index].cars.Count < 2)
+		if (lanes[index].state == RoadLaneState.Empty || lanes[index].cars.Count < 2)
 		{
 			int number = Random.Range(0, cars.Length);
 			if (MainManager.currentMap == Maps.Airport)
@@ -406,7 +406,7 @@ public class GameManager : MonoBehaviour
 	{
 		switch (type)
 		{
-			case BonusTypes.Stop:
+			case BonusTypes.TrafficLight:
 				for (int i = 0; i < lanes.Length; i++)
 				{
 					lanes[i].StopLane();

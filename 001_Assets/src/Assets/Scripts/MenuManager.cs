@@ -333,6 +333,10 @@ public class MenuManager : MonoBehaviour
 		}
 	}
 
+	public void FillWallGameOffers()
+	{
+	}
+
 	public GameOfferData GetGameOffer()
 	{
 		if (OnlineSettings.ins.settings.gameOffers == null)

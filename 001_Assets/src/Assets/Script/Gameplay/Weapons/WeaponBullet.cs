@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WeaponBullet : MonoBehaviour
+{
+	[HideInInspector]
+	public Vector3 goingPos;
+
+	public void Fire()
+	{
+	}
+}
