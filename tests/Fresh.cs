@@ -2,23 +2,56 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts each test as a new launch of the game: a clean engine, prefs in a new file and the game's statics as loaded.</summary>
+/// <summary>Starts each test as a new launch of the game: a clean engine, prefs in a new file and the game's statics as
+/// they were when first loaded (a static constructor runs once a process, so their first values are kept and put back).</summary>
 public abstract class Fresh
 {
+    private static Dictionary<FieldInfo, object> firstValues;
+
     protected Fresh()
     {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "looptaxi-" + Guid.NewGuid() + ".json");
         Engine.Reset();
-        foreach (Type t in typeof(MenuManager).Assembly.GetTypes().Where(t => !t.Name.Contains('<') && !t.ContainsGenericParameters))
+        if (firstValues == null)
         {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            try { t.TypeInitializer?.Invoke(null, null); } catch (TargetInvocationException) { }
+            firstValues = new Dictionary<FieldInfo, object>();
+            foreach (Type t in typeof(MenuManager).Assembly.GetTypes().Where(t => !t.Name.Contains('<') && !t.ContainsGenericParameters))
+            {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly) firstValues[f] = f.GetValue(null);
+            }
+            Engine.Reset();
         }
+        foreach (var pair in firstValues) pair.Key.SetValue(null, pair.Value);
+        // What GarnodorManager's static constructor made at the first launch.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("GarnodorManager").AddComponent<GarnodorManager>());
     }
+}
+
+/// <summary>A test on the game as the start launches it: Splash, then the Menu scene.</summary>
+public abstract class Launched : Fresh
+{
+    protected MenuManager menu;
+
+    protected Launched()
+    {
+        Driver.Launch();
+        menu = MenuManager.ins;
+    }
+
+    protected static void Tap(string objectName, string method, string args = "") { Driver.Tap(objectName, method, args); }
+
+    protected static string Text(string path) { return Driver.Find(path).GetComponent<UILabel>().text; }
+
+    protected static bool Active(string path) { return Driver.Find(path).activeSelf; }
+
+    protected static bool Open(string popup) { return Driver.Find(popup).GetComponent<Animator>().state == "PopupOpen"; }
 }

@@ -16,12 +16,16 @@ namespace UnityEngine
         public static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
+        /// <summary>Every object of the scenes, active or not.</summary>
+        public static IEnumerable<GameObject> All { get { return objects.ToList(); } }
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         private static readonly List<(float at, Action action)> realTimers = new List<(float, Action)>();
         internal static bool building;
+        /// <summary>The exceptions that scripts threw in messages, invokes and coroutines.</summary>
+        public static readonly List<Exception> errors = new List<Exception>();
         internal static string pendingLevel;
         internal static AsyncOperation pendingOperation;
 
@@ -33,8 +37,12 @@ namespace UnityEngine
         }
 
         /// <summary>Builds a GameObject hierarchy that is an asset (a prefab): not in the scene, no messages, kept across loads.</summary>
-        public static GameObject Asset(GameObject go)
+        public static GameObject Asset(Func<GameObject> build)
         {
+            bool wasBuilding = building;
+            building = true;
+            GameObject go;
+            try { go = build(); } finally { building = wasBuilding; }
             foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) { t.gameObject.asset = true; objects.Remove(t.gameObject); }
             return go;
         }
@@ -45,7 +53,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToList()) Kill(go);
-            objects.Clear(); invokes.Clear(); coroutines.Clear(); toDestroy.Clear(); touching.Clear(); realTimers.Clear();
+            objects.Clear(); errors.Clear(); invokes.Clear(); coroutines.Clear(); toDestroy.Clear(); touching.Clear(); realTimers.Clear();
             scenes.Clear(); prefabs.Clear();
             pendingLevel = null; pendingOperation = null; building = false;
             Time.Reset(); Input.keys.Clear();
@@ -54,6 +62,9 @@ namespace UnityEngine
             global::Localization.Reset();
             Notification.scheduled.Clear();
             UnbiasedTime.Instance.offset = System.TimeSpan.Zero;
+            AndroidJavaObject.calls.Clear();
+            foreach (Type t in typeof(Engine).Assembly.GetTypes().Where(t => t.IsDefined(typeof(JavaClassAttribute))))
+                t.GetMethod("Reset", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(null, null);
         }
 
         public static void Run(float seconds)
@@ -188,7 +199,8 @@ namespace UnityEngine
         private static void Resume(Coroutine c)
         {
             if (c.owner.destroyed) { c.done = true; return; }
-            if (!c.routine.MoveNext()) { c.done = true; return; }
+            try { if (!c.routine.MoveNext()) { c.done = true; return; } }
+            catch (Exception e) { c.done = true; errors.Add(e); Debug.LogError(e); return; }
             c.waitFor = c.routine.Current;
             if (c.waitFor is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
         }
@@ -221,10 +233,14 @@ namespace UnityEngine
             string level = pendingLevel;
             AsyncOperation op = pendingOperation;
             pendingLevel = null; pendingOperation = null;
+            if (!scenes.TryGetValue(level, out Action builder))
+            {
+                Debug.LogError("Level '" + level + "' couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
             foreach (var root in objects.Where(o => o.transform.parent == null).ToList())
                 if (!root.GetComponentsInChildren<Transform>(true).Any(t => t.gameObject.kept)) Kill(root);
             invokes.RemoveAll(i => i.owner.destroyed);
-            if (!scenes.TryGetValue(level, out Action builder)) throw new UnityException("Level '" + level + "' is not registered");
             var before = new HashSet<GameObject>(objects);
             building = true;
             try { builder(); } finally { building = false; }
@@ -329,7 +345,13 @@ namespace UnityEngine
         {
             object result;
             try { result = m.Invoke(target, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e)
+            {
+                // As in Unity: the exception is logged and the frame goes on.
+                Engine.errors.Add(e.InnerException);
+                Debug.LogError(e.InnerException);
+                return;
+            }
             if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
         }
     }
