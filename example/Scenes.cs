@@ -8,7 +8,8 @@ using UnityEngine;
 public static class Scenes
 {
     public static readonly string[] CarNames = { "TaxiYellow", "Police", "TankBrown" };
-    private static GameObject[] traffic;
+    private static GameObject[] traffic, people, bonuses, planes;
+    private static GameObject tow, bullet;
 
     public static void Register()
     {
@@ -17,6 +18,35 @@ public static class Scenes
         Engine.prefabs["Cars/TaxiYellow"] = Engine.Asset(() => Car("TaxiYellow", 40, 4, 0, string.Empty, false));
         Engine.prefabs["Cars/Police"] = Engine.Asset(() => Car("Police", 50, 4, 5000, string.Empty, true));
         Engine.prefabs["Cars/TankBrown"] = Engine.Asset(() => Car("TankBrown", 30, 8, 0, "tankbrown", true));
+        foreach (string map in new[] { "City", "Upstate", "Military", "Airport" }) Engine.scenes[map] = () => Map(map);
+        people = new[] { Engine.Asset(() => People("Man", 10)), Engine.Asset(() => People("Woman", 15)) };
+        Engine.prefabs["People"] = people[0];
+        Engine.prefabs["Bus"] = Engine.Asset(() => Obj("Bus"));
+        tow = Engine.Asset(() =>
+        {
+            GameObject truck = Obj("Tow");
+            truck.AddComponent<TrafficCar>().vehicleType = VehicleTypes.Tow;
+            GameObject hook = Obj("Hook", truck);
+            hook.AddComponent<HookScript>();
+            hook.AddComponent<Collider>().radius = 1f;
+            hook.AddComponent<Rigidbody>();
+            return truck;
+        });
+        bonuses = Enum.GetValues(typeof(BonusTypes)).Cast<BonusTypes>().Select(type => Engine.Asset(() =>
+        {
+            GameObject go = Obj("Bonus" + type);
+            go.AddComponent<Bonus>().type = type;
+            go.AddComponent<Collider>().radius = 1f;
+            return go;
+        })).ToArray();
+        bullet = Engine.Asset(() =>
+        {
+            GameObject go = Obj("Bullet");
+            go.AddComponent<WeaponBullet>();
+            go.AddComponent<Collider>().radius = 0.5f;
+            return go;
+        });
+        planes = Enumerable.Range(0, 20).Select(i => Engine.Asset(() => Traffic("Airport" + i, i % 7 == 6 ? VehicleTypes.Emergency : VehicleTypes.Car))).ToArray();
         traffic = new[] { Engine.Asset(() => Traffic("Sedan", VehicleTypes.Car)), Engine.Asset(() => Traffic("Van", VehicleTypes.Car)),
             Engine.Asset(() => Traffic("Ambulance", VehicleTypes.Emergency)) };
     }
@@ -120,6 +150,64 @@ public static class Scenes
         return lane;
     }
 
+    private static GameObject People(string name, int prize)
+    {
+        GameObject go = Obj(name);
+        go.AddComponent<Core.People>().prize = prize;
+        return go;
+    }
+
+    private static GameObject Points(string name, GameObject parent, params (string name, float x, float z)[] points)
+    {
+        GameObject go = Obj(name, parent);
+        foreach (var p in points) Obj(p.name, go).transform.localPosition = new Vector3(p.x, 0f, p.z);
+        return go;
+    }
+
+    // ---- City, Upstate, Military, Airport ----
+    // The loop goes up x = -5 from the station to home, crossing the lanes, and back down x = 5.
+
+    public static void Map(string name)
+    {
+        bool airport = name == "Airport";
+        GameObject world = Obj(name);
+        var game = world.AddComponent<GameManager>();
+        world.AddComponent<AudioSource>();
+        game.ambianceSound = Add<AudioSource>("Ambiance", world);
+        game.ambianceSound.clip = Clip("ambiance_" + name);
+        game.goalSound = Clip("goal");
+        game.bonusSound = Clip("bonus");
+        game.doorSound = Clip("door");
+        game.crashSounds = new[] { Clip("crash1"), Clip("crash2") };
+        game.screamSounds = new[] { Clip("scream1") };
+        game.crashAnim = Add<Camera>("Camera", world).gameObject.AddComponent<Animation>();
+        game.carPos = Points("CarPos", world, ("Station", -5, 0), ("Stop", -5, 22), ("Home", -5, 44), ("Corner", 5, 44), ("Stop", 5, 22), ("Corner", 5, 0));
+        game.homePos = Obj("HomePos", world).transform;
+        game.homePos.localPosition = new Vector3(-12f, 0f, 46f);
+        game.busPos = Points("BusPos", world, ("Start", -40, -6), ("Station", -8, -6), ("End", 40, -6));
+        game.queuePos = Points("QueuePos", world, Enumerable.Range(0, 6).Select(i => ("Queue", -6f - i, -2f)).ToArray());
+        game.pathWayLeft = Points("PathWayLeft", world, ("Walk", -10, -2), ("Crossing0", -10, 7), ("Walk", -10, 17), ("End", -14, 20));
+        game.pathWayRight = Points("PathWayRight", world, ("Walk", 10, -2), ("Walk", 10, 26), ("Crossing1", 10, 27), ("Walk", 10, 38), ("End", 14, 40));
+        float[] lanesAt = airport ? new[] { 8f, 11f, 14f, 30f, 33f, 36f } : new[] { 10f, 14f, 30f, 34f };
+        game.lanes = lanesAt.Select((z, i) => Lane("Lane" + i, world, z, i % 2 == 1, z < 22f ? 0 : 1)).ToArray();
+        game.tow = tow;
+        game.bonus = bonuses;
+        game.cars = airport ? planes : traffic;
+
+        var bus = Add<Core.BusController>("Bus", world);
+        bus.peoples = people;
+
+        if (name == "Military")
+        {
+            var weapons = Add<WeaponManager>("Weapons", world);
+            weapons.signals = Obj("Signals", weapons.gameObject, false);
+            weapons.bullet = bullet;
+            weapons.fireTime = 1.5f;
+            weapons.fireRandomRange = new Vector2(4f, 8f);
+            weapons.lanes = game.lanes;
+        }
+    }
+
     // ---- Menu ----
 
     public static void Menu()
@@ -156,6 +244,7 @@ public static class Scenes
         transition.gameHints = new[] { Obj("Hint0", transition.gameObject, false) };
 
         GameObject gui = Obj("MenuGUI");
+        gui.transform.localPosition = new Vector3(0f, 1000f, 0f);
         var menu = gui.AddComponent<MenuManager>();
         MenuPages(menu, gui);
         Popups(menu, gui);
@@ -434,6 +523,8 @@ public static class Scenes
         Popup<StoreManager>("StoreManager", gui, out popup);
 
         menu.carBalloon = Obj("CarBalloon", gui).AddComponent<CarBalloon>();
+        menu.carBalloon.balloon = Obj("Balloon", menu.carBalloon.gameObject, false);
+        menu.carBalloon.label = Label("Count", menu.carBalloon.balloon);
     }
 
     private static GameObject GiftItem(GameObject list)

@@ -55,3 +55,37 @@ public abstract class Launched : Fresh
 
     protected static bool Open(string popup) { return Driver.Find(popup).GetComponent<Animator>().state == "PopupOpen"; }
 }
+
+/// <summary>A test in a map: launched, then BtnCity (or another map) with the tutorial seen.</summary>
+public abstract class Playing : Launched
+{
+    protected GameManager game { get { return GameManager.ins; } }
+
+    protected void Play(string button = "BtnCity", bool tutorialSeen = true)
+    {
+        UserPrefs.SetBool("TutorialShowed", tutorialSeen);
+        Tap("MenuGUI", button);
+        Engine.Step();
+    }
+
+    /// <summary>No more traffic, bonuses or pedestrians: only what the test sends.</summary>
+    protected void Quiet()
+    {
+        game.StopAllCoroutines();
+        game.CancelInvoke("CreateBonus");
+        game.CancelInvoke("SendToPathWay");
+        foreach (TrafficCar car in UnityEngine.Object.FindObjectsOfType(typeof(TrafficCar))) { car.lane.cars.Remove(car); UnityEngine.Object.Destroy(car.gameObject); }
+        foreach (Bonus bonus in UnityEngine.Object.FindObjectsOfType(typeof(Bonus))) UnityEngine.Object.Destroy(bonus.gameObject);
+        Engine.Step();
+    }
+
+    protected TrafficCar Send(int laneIndex, VehicleTypes type, float speed = 20f)
+    {
+        var car = ((GameObject)UnityEngine.Object.Instantiate(Engine.prefabs.ContainsKey("Traffic") ? Engine.prefabs["Traffic"] : game.cars[0])).GetComponent<TrafficCar>();
+        car.vehicleType = type;
+        car.lane = game.lanes[laneIndex];
+        car.Drive(speed);
+        car.lane.cars.Add(car);
+        return car;
+    }
+}
