@@ -520,7 +520,9 @@ public static class Scenes
         Buttons(popup, "BtnYes", "BtnNo");
         menu.continueBox = continueBox;
 
-        Popup<StoreManager>("StoreManager", gui, out popup);
+        var store = Popup<StoreManager>("StoreManager", gui, out popup);
+        store.list = Obj("List", popup);
+        store.item = Labels(Obj("item", store.list, false), "amount", "price");
 
         menu.carBalloon = Obj("CarBalloon", gui).AddComponent<CarBalloon>();
         menu.carBalloon.balloon = Obj("Balloon", menu.carBalloon.gameObject, false);

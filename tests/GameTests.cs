@@ -1,4 +1,5 @@
 using System.Linq;
+using Android;
 using Core;
 using UnityEngine;
 using Xunit;

@@ -210,3 +210,13 @@ namespace CyraRex {
         Landscape
     }
 }
+
+namespace CyraRex {
+    public class Billing {
+        public static void Purchase(string productId) {
+            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
+                message.CallStatic("purchase", productId);
+            }
+        }
+    }
+}

@@ -282,7 +282,7 @@ public class MenuManager : MonoBehaviour
 				{
 					GetChild.Object(boxes, "Balloon").SetActive(false);
 				}
-				GetChild.Object(boxes, "BoxRate").SetActive(false);
+				GetChild.Object(boxes, "BoxRate").SetActive(true);
 				MainManager.rateShow++;
 				boxShown = true;
 				Analytics.LogEvent("Kutular", "Yorum Yap", "Gösterildi");
@@ -335,6 +335,18 @@ public class MenuManager : MonoBehaviour
 
 	public void FillWallGameOffers()
 	{
+		GameOfferData gameOffer = GetGameOffer();
+		if (gameOffer == null)
+		{
+			footerFreeOffers.SetActive(false);
+			return;
+		}
+		footerFreeOffers.SetActive(true);
+		gameOfferId.name = gameOffer.id;
+		GetChild.Label(footerFreeOffers, "Label").text = gameOffer.name;
+		UITexture icon = GetChild.Texture(footerFreeOffers, "Icon");
+		icon.mainTexture = (gameOffer.texture != null) ? gameOffer.texture : gameOfferIcon;
+		GetChild.Label(footerFreeOffers, "Coins").text = (gameOffer.coins > 0) ? $"+{gameOffer.coins:n0}[FED518]©[-]" : string.Empty;
 	}
 
 	public GameOfferData GetGameOffer()
