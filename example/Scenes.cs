@@ -434,11 +434,11 @@ public static class Scenes
         word.label = Label("Label", popup);
         word.prizeLabel = Label("Prize", popup);
         GameObject letters = Obj("Letters", popup);
-        letters.transform.localPosition = new Vector3(0f, 150f, 0f);
+        letters.transform.localPosition = new Vector3(-100f, -10f, 0f);
         word.letters = Enumerable.Range(0, 6).Select(i =>
         {
             var letter = Label("letter" + i, letters);
-            letter.transform.localPosition = new Vector3(i * 60 - 150, 0f, 0f);
+            letter.transform.localPosition = new Vector3(i * 40, 0f, 0f);
             return letter;
         }).ToArray();
         GameObject cards = Obj("Cards", popup);
