@@ -18,6 +18,12 @@ public abstract class Fresh
     protected Fresh()
     {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "looptaxi-" + Guid.NewGuid() + ".json");
+        NewProcess();
+    }
+
+    /// <summary>The game as a new process finds it: only what PlayerPrefs saved is left.</summary>
+    protected static void NewProcess()
+    {
         Engine.Reset();
         if (firstValues == null)
         {

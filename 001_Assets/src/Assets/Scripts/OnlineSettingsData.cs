@@ -5,7 +5,6 @@ using System.Collections.Generic;
 [Serializable]
 public class SettingsData {
 
-	[NonSerialized]
 	public string hash;
 
 	public List<FreePackData> freePacks;
@@ -19,7 +18,6 @@ public class SettingsData {
 	public int giftBoxTimeMax;
 	public int giftBoxTimeFactor;
 
-	[NonSerialized]
 	public int localTimeStamp;
 
 	public string networkNo = string.Empty;

@@ -71,6 +71,7 @@ public class ExitBox : MonoBehaviour {
 	}
 	
 	public void Show() {
+		SettingsChanged ();
 		SoundManager.ins.PlayFromPool(AudioType.UI_BUTTON);
 		exitBoxGui.SetActive(true);
 		anim.Play("PopupOpen");
