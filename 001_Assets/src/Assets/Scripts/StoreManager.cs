@@ -195,7 +195,7 @@ public class StoreManager : MonoBehaviour {
 		else if (OnlineSettings.GetCarPackWithID(purchase.productId) != null) {
 
 			MenuManager.ins.UnlockCarProduct(purchase.productId);
-			MenuManager.ins.CarSelected(MenuManager.ins.currentCar);
+			MenuManager.ins.UnlockCar(OnlineSettings.GetCarPackWithID(purchase.productId).name);
 		}
 
 		SoundManager.ins.PlayFromPool(AudioType.UI_PURCHASE);
