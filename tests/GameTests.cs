@@ -56,6 +56,7 @@ public class DriveTests : Playing
         Assert.Equal(prizes, Security.coin);
         Assert.Equal(2, MainManager.difficulty);
         Assert.False(CarBalloon.ins.state);
+        Assert.NotEmpty(game.stationPeoples);   // the bus came again
     }
 
     [Fact]
