@@ -39,12 +39,17 @@ namespace UnityEngine
         /// <summary>Builds a GameObject hierarchy that is an asset (a prefab): not in the scene, no messages, kept across loads.</summary>
         public static GameObject Asset(Func<GameObject> build)
         {
-            bool wasBuilding = building;
-            building = true;
-            GameObject go;
-            try { go = build(); } finally { building = wasBuilding; }
+            GameObject go = Building(build);
             foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) { t.gameObject.asset = true; objects.Remove(t.gameObject); }
             return go;
+        }
+
+        /// <summary>Runs build with the messages held (as while a scene or a prefab is made), then as before.</summary>
+        private static T Building<T>(Func<T> build)
+        {
+            bool wasBuilding = building;
+            building = true;
+            try { return build(); } finally { building = wasBuilding; }
         }
 
         /// <summary>Runs an action after some unscaled seconds of frames (the device's own time, as a video plays).</summary>
@@ -214,7 +219,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.transform.root == b.transform.root && a.gameObject == b.gameObject) continue;
+                    if (a.gameObject == b.gameObject) continue;
                     if (Vector3.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
@@ -240,10 +245,8 @@ namespace UnityEngine
             }
             foreach (var root in objects.Where(o => o.transform.parent == null).ToList())
                 if (!root.GetComponentsInChildren<Transform>(true).Any(t => t.gameObject.kept)) Kill(root);
-            invokes.RemoveAll(i => i.owner.destroyed);
             var before = new HashSet<GameObject>(objects);
-            building = true;
-            try { builder(); } finally { building = false; }
+            Building(() => { builder(); return level; });
             Application.loadedLevelName = level;
             foreach (var go in objects.Where(o => !before.Contains(o) && o.transform.parent == null).ToList()) Refresh(go);
             if (op != null) op.isDone = true;
@@ -261,17 +264,14 @@ namespace UnityEngine
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>();
-            bool wasBuilding = building;
-            building = true;
-            GameObject copy;
-            try
+            GameObject copy = Building(() =>
             {
-                copy = CloneTree(source, map);
-                copy.name = source.name + "(Clone)";
+                GameObject tree = CloneTree(source, map);
+                tree.name = source.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component from && !(from is Transform)) Serialization.CopyFields(from, pair.Value, map);
-            }
-            finally { building = wasBuilding; }
+                return tree;
+            });
             Refresh(copy);
             return (Object)map[original];
         }

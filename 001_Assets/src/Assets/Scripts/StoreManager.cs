@@ -181,6 +181,7 @@ public class StoreManager : MonoBehaviour {
 
 		CoinPackData coinPack = OnlineSettings.GetCoinPackWithID(purchase.productId);
 		TicketPackData ticketPack = OnlineSettings.GetTicketPackWithID(purchase.productId);
+		CarPackData carPack = OnlineSettings.GetCarPackWithID(purchase.productId);
 
 		if (coinPack != null) {
 
@@ -192,10 +193,10 @@ public class StoreManager : MonoBehaviour {
 			MainManager.playerTicket += ticketPack.tickets;
 		}
 
-		else if (OnlineSettings.GetCarPackWithID(purchase.productId) != null) {
+		else if (carPack != null) {
 
 			MenuManager.ins.UnlockCarProduct(purchase.productId);
-			MenuManager.ins.UnlockCar(OnlineSettings.GetCarPackWithID(purchase.productId).name);
+			MenuManager.ins.UnlockCar(carPack.name);
 		}
 
 		SoundManager.ins.PlayFromPool(AudioType.UI_PURCHASE);
@@ -243,10 +244,7 @@ public class StoreManager : MonoBehaviour {
 		if (ratePack != null && !ratePack.collected) {
 
 			ratePack.collected = true;
-			UserPrefs.SetBool(ratePack.id, true);
-
-			MainManager.playerCoin += ratePack.coins;
-			MenuManager.ins.RefreshCoin();
+			Collect(ratePack.id, ratePack.coins);
 		}
 	}
 
@@ -276,11 +274,17 @@ public class StoreManager : MonoBehaviour {
 			if (offer.started && !offer.collected && Sharing.IsAppInstalled(offer.package)) {
 
 				offer.collected = true;
-				UserPrefs.SetBool(offer.id, true);
-
-				MainManager.playerCoin += offer.coins;
-				MenuManager.ins.RefreshCoin();
+				Collect(offer.id, offer.coins);
 			}
 		}
+	}
+
+	// a free pack or an offer is kept as collected (PresetSettings reads it) and pays its coins
+	private void Collect (string id, int coins) {
+
+		UserPrefs.SetBool(id, true);
+
+		MainManager.playerCoin += coins;
+		MenuManager.ins.RefreshCoin();
 	}
 }
