@@ -98,7 +98,7 @@ public static class Driver
             Animator anim = t.GetComponent<Animator>();
             if (anim != null && anim.state != "PopupOpen") return false;
             bool openPopup = t.name == "Popup" && t.parent != null && t.parent.GetComponent<Animator>()?.state == "PopupOpen";
-            if (!t.gameObject.activeSelf && !openPopup && !(anim != null)) return false;
+            if (!t.gameObject.activeSelf && !openPopup && anim == null) return false;
         }
         return true;
     }

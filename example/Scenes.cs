@@ -7,21 +7,28 @@ using UnityEngine;
 
 public static class Scenes
 {
-    public static readonly string[] CarNames = { "TaxiYellow", "Police", "TankBrown" };
+    // name, speed, capacity, coin price, billing product, locked: TaxiYellow is free, Police costs coins, TankBrown is a product
+    private static readonly (string name, int speed, int capacity, int price, string product, bool locked)[] cars =
+    {
+        ("TaxiYellow", 40, 4, 0, string.Empty, false), ("Police", 50, 4, 5000, string.Empty, true), ("TankBrown", 30, 8, 0, "tankbrown", true),
+    };
     private static GameObject[] traffic, people, bonuses, planes;
-    private static GameObject tow, bullet;
+    private static GameObject tow, bullet, bus;
 
     public static void Register()
     {
         Engine.scenes["Splash"] = () => Obj("SplashScreen").AddComponent<SplashScreen>().mainSceneName = "Menu";
         Engine.scenes["Menu"] = Menu;
-        Engine.prefabs["Cars/TaxiYellow"] = Engine.Asset(() => Car("TaxiYellow", 40, 4, 0, string.Empty, false));
-        Engine.prefabs["Cars/Police"] = Engine.Asset(() => Car("Police", 50, 4, 5000, string.Empty, true));
-        Engine.prefabs["Cars/TankBrown"] = Engine.Asset(() => Car("TankBrown", 30, 8, 0, "tankbrown", true));
+        foreach (var car in cars) Engine.prefabs["Cars/" + car.name] = Engine.Asset(() => Car(car));
         foreach (string map in new[] { "City", "Upstate", "Military", "Airport" }) Engine.scenes[map] = () => Map(map);
         people = new[] { Engine.Asset(() => People("Man", 10)), Engine.Asset(() => People("Woman", 15)) };
         Engine.prefabs["People"] = people[0];
-        Engine.prefabs["Bus"] = Engine.Asset(() => Obj("Bus"));
+        Engine.prefabs["Bus"] = bus = Engine.Asset(() =>
+        {
+            var controller = Obj("Bus").AddComponent<Core.BusController>();
+            controller.peoples = people;
+            return controller.gameObject;
+        });
         tow = Engine.Asset(() =>
         {
             GameObject truck = Obj("Tow");
@@ -109,16 +116,16 @@ public static class Scenes
 
     // ---- prefabs ----
 
-    public static GameObject Car(string name, int speed, int capacity, int price, string product, bool locked)
+    private static GameObject Car((string name, int speed, int capacity, int price, string product, bool locked) values)
     {
-        GameObject go = Obj(name);
+        GameObject go = Obj(values.name);
         go.tag = "Car";
         var car = go.AddComponent<CarController>();
-        car.speed = speed;
-        car.capacity = capacity;
-        car.price = price;
-        car.product = product;
-        car.locked = locked;
+        car.speed = values.speed;
+        car.capacity = values.capacity;
+        car.price = values.price;
+        car.product = values.product;
+        car.locked = values.locked;
         car.carTransform = Obj("carTransform", go).transform;
         car.hookPos = Obj("hookPos", go).transform;
         car.hookPos.localPosition = new Vector3(0f, 0f, -2f);
@@ -194,8 +201,7 @@ public static class Scenes
         game.bonus = bonuses;
         game.cars = airport ? planes : traffic;
 
-        var bus = Add<Core.BusController>("Bus", world);
-        bus.peoples = people;
+        ((GameObject)UnityEngine.Object.Instantiate(bus)).transform.parent = world.transform;
 
         if (name == "Military")
         {
@@ -305,13 +311,11 @@ public static class Scenes
         grid.AddComponent<UIGrid>();
         grid.AddComponent<UICenterOnChild>();
         grid.AddComponent<CarGrid>();
-        CarController[] cars = new[] { Car("TaxiYellow", 40, 4, 0, string.Empty, false), Car("Police", 50, 4, 5000, string.Empty, true), Car("TankBrown", 30, 8, 0, "tankbrown", true) }
-            .Select(c => c.GetComponent<CarController>()).ToArray();
-        foreach (var car in cars)
+        foreach (var values in cars)
         {
-            GameObject item = Obj(car.name, grid);
+            GameObject item = Obj(values.name, grid);
             item.AddComponent<UICenterOnClick>();
-            car.transform.parent = item.transform;
+            Car(values).transform.parent = item.transform;
         }
 
         menu.carShow = Obj("CarShow", gui);
@@ -427,6 +431,9 @@ public static class Scenes
             new PrizeItem { id = 3, prizeType = PrizeTypes.Ticket, prize = 3, percent = 10 },
             new PrizeItem { id = 4, prizeType = PrizeTypes.Coin, prize = 1000, percent = 10 },
             new PrizeItem { id = 5, prizeType = PrizeTypes.FreeCar, car = "Police", percent = 5 },
+            new PrizeItem { id = 6, prizeType = PrizeTypes.Coin, prize = 300, percent = 20 },
+            new PrizeItem { id = 7, prizeType = PrizeTypes.Ticket, prize = 2, percent = 15 },
+            new PrizeItem { id = 8, prizeType = PrizeTypes.Coin, prize = 700, percent = 10 },
         };
 
         var word = Popup<WordManager>("WordManager", gui, out popup);

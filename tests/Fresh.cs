@@ -87,7 +87,7 @@ public abstract class Playing : Launched
 
     protected TrafficCar Send(int laneIndex, VehicleTypes type, float speed = 20f)
     {
-        var car = ((GameObject)UnityEngine.Object.Instantiate(Engine.prefabs.ContainsKey("Traffic") ? Engine.prefabs["Traffic"] : game.cars[0])).GetComponent<TrafficCar>();
+        var car = ((GameObject)UnityEngine.Object.Instantiate(game.cars[0])).GetComponent<TrafficCar>();
         car.vehicleType = type;
         car.lane = game.lanes[laneIndex];
         car.Drive(speed);
