@@ -39,21 +39,30 @@ public static class Driver
             case "screen": foreach (string text in Screen()) Console.WriteLine(text); break;
             default:
                 if (words.Length < 2) { Console.WriteLine("? " + line); break; }
-                string rest = line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim();
+                string trimmed = line.Trim();
+                string rest = trimmed.Substring(trimmed.IndexOf(words[1], words[0].Length) + words[1].Length).Trim();
                 Tap(words[0], words[1], rest);
                 break;
         }
         return !Application.quitting;
     }
 
-    /// <summary>A tap: calls method on the object's script that has it, then runs a frame.</summary>
+    /// <summary>A tap: calls a public method of the object's script (not the engine's own) that has it, then runs a frame. GarnodorManager, the
+    /// Java side's receiver, takes no taps, and the handler of a button that is not shown or not enabled is refused.</summary>
     public static void Tap(string objectName, string method, string args = "")
     {
         GameObject target = Find(objectName);
         if (target == null) { Console.WriteLine("No object " + objectName); return; }
+        if (target.GetComponent<GarnodorManager>() != null) { Console.WriteLine("Refused: " + objectName + " hears only the Java side"); return; }
+        var buttons = Engine.All.SelectMany(o => o.GetComponents<UIButton>()).Where(b => b.eventReceiver == target && b.functionName == method).ToList();
+        if (buttons.Count > 0 && !buttons.Any(b => b.isEnabled && b.gameObject.activeInHierarchy))
+        {
+            Console.WriteLine("Refused: " + objectName + " " + method + ", " + PathOf(buttons[0].transform) + " is not shown");
+            return;
+        }
         string[] words = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         foreach (var script in target.GetComponents<MonoBehaviour>())
-            foreach (var m in script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == method))
+            foreach (var m in script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == method && m.DeclaringType.Namespace != "UnityEngine"))
             {
                 var ps = m.GetParameters();
                 object[] values = ps.Length == 1 && ps[0].ParameterType == typeof(string) ? new object[] { args }
@@ -65,7 +74,8 @@ public static class Driver
                 Engine.Step();
                 return;
             }
-        Console.WriteLine("No method " + method + "(" + args + ") on " + objectName);
+        bool hidden = target.GetComponents<MonoBehaviour>().Any(s => s.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Any(m => m.Name == method));
+        Console.WriteLine(hidden ? "Refused: " + method + " on " + objectName + " is not public" : "No method " + method + "(" + args + ") on " + objectName);
     }
 
     private static object Arg(string word, Type type)

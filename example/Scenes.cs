@@ -302,6 +302,11 @@ public static class Scenes
         Label("value", menu.passengerSlider);
         menu.ribbon = Obj("Ribbon", menu.carsGui);
         menu.carListButtons = Buttons(Obj("BottomRight", menu.carsGui), "BtnSelect", "BtnBuy", "BtnCoin");
+        foreach (UIButton button in menu.carListButtons.GetComponentsInChildren<UIButton>(true))
+        {
+            button.eventReceiver = gui;
+            button.functionName = "BtnCar" + button.name.Substring(3);
+        }
         Label("Label", Path(menu.carListButtons, "BtnBuy"));
         Label("Label", Path(menu.carListButtons, "BtnCoin"));
         menu.carGiftButtons = Buttons(Obj("BottomLeft", menu.carsGui), "BtnRequestGift", "BtnSendGift");

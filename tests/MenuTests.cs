@@ -81,6 +81,28 @@ public class GarageTests : Launched
         Assert.Equal("Police", UserPrefs.GetString("CurrentCar"));
         Assert.Equal(Pages.Maps, menu.currentPage);
     }
+
+    [Fact]
+    public void TypedLinesReachOnlyShownButtonsAndPublicHandlers()
+    {
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        foreach (string line in new[] { "MenuGUI BtnCars", "MenuGUI ShowCar TankBrown", "MenuGUI BtnCarSelect", "MenuGUI BtnCarCoin",
+            "GarnodorManager purchaseSucceeded {\"productId\":\"coins_20000\",\"orderId\":\"x\",\"purchaseToken\":\"y\"}",
+            "StoreManager WatchVideoFinish", "SettingManager/Popup/Sounds Set false" })
+            Driver.Line(line);
+        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+
+        Assert.Contains("Refused: MenuGUI BtnCarSelect, MenuGUI/Cars/BottomRight/BtnSelect is not shown", output.ToString());
+        Assert.Contains("Refused: MenuGUI BtnCarCoin", output.ToString());
+        Assert.Contains("Refused: GarnodorManager hears only the Java side", output.ToString());
+        Assert.Contains("Refused: WatchVideoFinish on StoreManager is not public", output.ToString());
+        Assert.NotEqual("TankBrown", UserPrefs.GetString("CurrentCar"));
+        Assert.False(UserPrefs.GetBool("TankBrown_Avaiable"));
+        Assert.Equal(0, MainManager.playerCoin);
+        Assert.Equal(2, MainManager.playerTicket);
+        Assert.False(UserPrefs.GetBool("Sounds", true));
+    }
 }
 
 public class MapsTests : Launched

@@ -141,7 +141,7 @@ public class SavedGameTests : Launched
         Assert.Contains(AndroidJavaObject.calls, c => c.StartsWith("mobi.garnodor.tools.PGS.showSnapshotList"));
 
         UserPrefs.DeleteAll();
-        Tap("GarnodorManager", "snapshotListUserSelectedSnapshot", JsonConvert.SerializeObject(new { Name = name }));
+        Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", JsonConvert.SerializeObject(new { Name = name }));
         Assert.Contains(Localization.Get("LoadGameConfirm"), Text("MessageBox/Popup/Text"));
         Tap("MessageBox", "BtnOk");
         Assert.Equal(1234, UserPrefs.GetInt("PlayerCoin"));
@@ -163,12 +163,12 @@ public class SavedGameTests : Launched
         foreach (var (data, message) in new[] { ("{\"dataVersion\":0}", "GameDataOldVersion"), ("{{{", "GameLoadFailed") })
         {
             PGS.snapshots["old"] = (data.SelectMany(c => BitConverter.GetBytes(c)).ToArray(), "old");
-            Tap("GarnodorManager", "snapshotListUserSelectedSnapshot", "{\"Name\":\"old\"}");
+            Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", "{\"Name\":\"old\"}");
             Tap("MessageBox", "BtnOk");
             Assert.Equal(Localization.Get(message), Text("MessageBox/Popup/Text"));
             Tap("MessageBox", "BtnOk");
         }
-        Tap("GarnodorManager", "snapshotListUserSelectedSnapshot", "{\"Name\":\"missing\"}");
+        Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", "{\"Name\":\"missing\"}");
         Assert.Equal(Localization.Get("GameLoadFailed"), Text("MessageBox/Popup/Text"));
     }
 }
@@ -179,7 +179,7 @@ public class QuestTests : Launched
     public void QuestRewardsArePaidOneAfterAnother()
     {
         string milestone = JsonConvert.SerializeObject(new { rewardData = "{\"wincoins\":\"500\",\"wintickets\":\"2\",\"unlockcar\":\"Police\"}" });
-        Tap("GarnodorManager", "questListLauncherClaimedRewardsForQuestMilestone", milestone);
+        Driver.Find("GarnodorManager").SendMessage("questListLauncherClaimedRewardsForQuestMilestone", milestone);
         Assert.Equal(500, MainManager.playerCoin);
         Assert.Equal(2, MainManager.playerTicket);
         Engine.Run(2.6f);

@@ -7,8 +7,17 @@ using Xunit;
 public class DailyBonusTests : Launched
 {
     [Fact]
-    public void TheBonusOpensOnTheFirstStartAndPaysOnceADay()
+    public void TheFirstBonusIsDueTheDayAfterInstallAndPaysOnceADay()
     {
+        Engine.Run(1.1f);
+        Assert.False(DailyBonus.ins.popupState);
+        Tap("DailyBonus", "BtnReward");
+        Assert.Equal(2, MainManager.playerTicket);
+
+        UserPrefs.SetString("NextBonusDate", DateTime.Now.ToShortDateString());
+        PlayerPrefs.Save();
+        NewProcess();
+        Driver.Launch();
         Engine.Run(1.1f);
         Assert.True(DailyBonus.ins.popupState);
         Assert.Equal(Localization.Get("Day").Replace("%1", "1"), Text("DailyBonus/Popup/Day1/Title"));

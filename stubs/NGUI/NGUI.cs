@@ -45,10 +45,13 @@ public class UIGrid : MonoBehaviour
     public float cellHeight = 200f;
 }
 
+/// <summary>A button; a click calls eventReceiver's functionName.</summary>
 public class UIButton : MonoBehaviour
 {
     public bool isEnabled = true;
     public Color defaultColor = Color.white;
+    public GameObject eventReceiver;
+    public string functionName;
 }
 
 public class UISlider : MonoBehaviour

@@ -42,7 +42,7 @@ public class DailyBonus : MonoBehaviour {
 			string date = UserPrefs.GetString ("NextBonusDate", "-");
 			if (date.Equals ("-")) {
 				DateTime myDate = UnbiasedTime.Instance.Now();
-				date = myDate.ToShortDateString ();
+				date = myDate.AddDays (1).ToShortDateString ();
 				UserPrefs.SetString ("NextBonusDate", date);
 			}
 			
