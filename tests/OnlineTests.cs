@@ -47,7 +47,7 @@ public class SyncTests : Online
         Assert.Equal(Security.Md5Sum(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json"))), saved.hash);
         Assert.True(saved.localTimeStamp > 0);
         Assert.True(OnlineSettings.GetFreePackWithID("rateUs").collected);
-        Assert.Equal(Localization.Get("Buy"), OnlineSettings.GetCoinPackWithID("coins_1000").price);
+        Assert.Equal("$0.99", OnlineSettings.GetCoinPackWithID("coins_1000").price);
         Assert.All(OnlineSettings.ins.settings.gameOffers, o => Assert.NotNull(o.texture));
         Assert.True(menu.footerFreeOffers.activeSelf);
         Assert.StartsWith("offer", menu.gameOfferId.name);

@@ -34,6 +34,16 @@ public class StoreTests : Launched
     }
 
     [Fact]
+    public void PacksShowTheInventoryPricesAndAProductNotOnSaleKeepsBuy()
+    {
+        Tap("StoreManager", "Show", "Coin");
+        Assert.Equal("$3.99", Text("StoreManager/Popup/List/coins_5000/price"));
+        Tap("StoreManager", "Show", "Ticket");
+        Assert.Equal("$0.99", Text("StoreManager/Popup/List/tickets_5/price"));
+        Assert.Equal(Localization.Get("Buy"), Text("StoreManager/Popup/List/tickets_20/price"));
+    }
+
+    [Fact]
     public void ACarProductUnlocksOnlyWhenPaid()
     {
         Tap("MenuGUI", "BtnCars");

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         private object Dispatch(bool isStatic, string method, object[] args, Type returnType)
         {
-            string line = className + "." + method + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject j ? j.className : a)) + ")";
+            string line = className + "." + method + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject j ? j.className : a is Array array ? "[" + string.Join(", ", array.Cast<object>()) + "]" : a)) + ")";
             calls.Add(line);
             if (printCalls) Console.WriteLine("Java: " + line);
             if (type != null)

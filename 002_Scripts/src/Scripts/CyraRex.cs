@@ -218,5 +218,11 @@ namespace CyraRex {
                 message.CallStatic("purchase", productId);
             }
         }
+
+        public static void QueryInventory(string[] skus) {
+            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
+                message.CallStatic("queryInventory", new object[] { skus });
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using CyraRex;
 
@@ -35,12 +36,34 @@ public class StoreManager : MonoBehaviour {
 
 		GarnodorManager.purchaseSucceededEvent += PurchaseSucceeded;
 		GarnodorManager.purchaseFailedEvent += PurchaseFailed;
+		GarnodorManager.queryInventorySucceededEvent += QueryInventorySucceeded;
+		GarnodorManager.queryInventoryFailedEvent += QueryInventoryFailed;
+
+		Billing.QueryInventory(OnlineSettings.ins.skus);
 	}
 
 	void OnDisable () {
 
 		GarnodorManager.purchaseSucceededEvent -= PurchaseSucceeded;
 		GarnodorManager.purchaseFailedEvent -= PurchaseFailed;
+		GarnodorManager.queryInventorySucceededEvent -= QueryInventorySucceeded;
+		GarnodorManager.queryInventoryFailedEvent -= QueryInventoryFailed;
+	}
+
+	// the store's prices as Google Play gives them; PresetSettings reads them into the packs
+	private void QueryInventorySucceeded (List<Purchase> purchases, List<SkuInfo> skus) {
+
+		foreach (SkuInfo sku in skus) {
+
+			UserPrefs.SetString(sku.productId + "_Price", sku.price);
+		}
+
+		OnlineSettings.ins.PresetSettings();
+	}
+
+	private void QueryInventoryFailed (string error) {
+
+		Debug.Log("Store: inventory failed: " + error);
 	}
 
 	void OnApplicationPause (bool paused) {
