@@ -37,6 +37,7 @@ public static class Driver
             case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); Engine.Step(); break;
             case "screen": foreach (string text in Screen()) Console.WriteLine(text); break;
+            case "pick": Android.PGS.Pick(words.Length > 1 ? words[1] : string.Empty); Engine.Step(); break;
             default:
                 if (words.Length < 2) { Console.WriteLine("? " + line); break; }
                 string trimmed = line.Trim();

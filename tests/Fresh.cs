@@ -18,6 +18,7 @@ public abstract class Fresh
     protected Fresh()
     {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "looptaxi-" + Guid.NewGuid() + ".json");
+        Android.PGS.path = Path.Combine(Path.GetTempPath(), "looptaxi-pgs-" + Guid.NewGuid() + ".json");
         NewProcess();
     }
 

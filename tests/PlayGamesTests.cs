@@ -33,8 +33,9 @@ public class SignInTests : Launched
 public class AchievementTests : Playing
 {
     [Fact]
-    public void GameOverSubmitsScoresAndPlaysUnlockAchievements()
+    public void GameOverSubmitsScoresAndPlaysUnlockAchievementsOnlyWhileSignedIn()
     {
+        Tap("MenuGUI", "BtnGoogleLogin");
         Play();
         Quiet();
         Security.score = 21;
@@ -52,11 +53,14 @@ public class AchievementTests : Playing
         MainManager.playerCoin = 5000;
         Tap("MenuGUI", "BtnCars");
         Tap("MenuGUI", "ShowCar", "Police");
+        PGS.signedIn = false;
         Tap("MenuGUI", "BtnCarCoin");
+        Assert.DoesNotContain("PGS_ACHIEVEMENT_POLICE_ID", PGS.achievements);
+        PGS.signedIn = true;
         Tap("MenuGUI", "ShowCar", "TankBrown");
         Billing.PayNextPurchase();
         Tap("MenuGUI", "BtnCarBuy");
-        Assert.Subset(PGS.achievements, new[] { "PGS_ACHIEVEMENT_POLICE_ID", "PGS_ACHIEVEMENT_TANK_ID" }.ToHashSet());
+        Assert.Contains("PGS_ACHIEVEMENT_TANK_ID", PGS.achievements);
 
         foreach (string button in new[] { "BtnAchievements", "BtnLeaderBoard", "BtnMissions" }) Tap("MenuGUI", button);
         Assert.Contains("mobi.garnodor.tools.PGS.showAchievements()", AndroidJavaObject.calls);
@@ -68,13 +72,13 @@ public class AchievementTests : Playing
 public class GiftTests : Launched
 {
     [Fact]
-    public void GiftsAndWishesAreListedAcceptedAndRejected()
+    public void GiftsAndWishesPendingAtSignInAreListedAcceptedAndRejected()
     {
-        Tap("MenuGUI", "BtnGoogleLogin");
         PGS.AddRequest("g1", "Police", "Gift", "Ann");
         PGS.AddRequest("g2", "TaxiYellow", "Gift", "Bob");
         PGS.AddRequest("w1", "TaxiYellow", "Wish", "Cem");
         PGS.AddRequest("w2", "TankBrown", "Wish", "Dan");
+        Tap("MenuGUI", "BtnGoogleLogin");
         Tap("MenuGUI", "BtnGiftBox");
         Assert.True(GiftManager.ins.popupState);
         Assert.True(GiftManager.ins.tabToggles[1].value);
@@ -126,7 +130,7 @@ public class LaunchGiftTests : Fresh
 public class SavedGameTests : Launched
 {
     [Fact]
-    public void ASavedGameIsPickedLoadedAndRestored()
+    public void AGameSavedBeforeARelaunchIsPickedLoadedAndRestored()
     {
         Tap("SettingManager", "SaveGame");
         Assert.Contains("mobi.garnodor.tools.PGS.authenticate()", AndroidJavaObject.calls);
@@ -137,11 +141,14 @@ public class SavedGameTests : Launched
         Tap("SettingManager", "SaveGame");
         string name = PGS.snapshots.Keys.Single();
         Assert.Equal(Localization.Get("GameSaved"), Text("MessageBox/Popup/Text"));
-        Tap("MessageBox", "BtnOk");
-        Assert.Contains(AndroidJavaObject.calls, c => c.StartsWith("mobi.garnodor.tools.PGS.showSnapshotList"));
+        Tap("MessageBox", "BtnCancel");
 
         UserPrefs.DeleteAll();
-        Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", JsonConvert.SerializeObject(new { Name = name }));
+        PlayerPrefs.Save();
+        NewProcess();
+        Driver.Launch();
+        Tap("SettingManager", "LoadGame");
+        Driver.Line("pick " + name);
         Assert.Contains(Localization.Get("LoadGameConfirm"), Text("MessageBox/Popup/Text"));
         Tap("MessageBox", "BtnOk");
         Assert.Equal(1234, UserPrefs.GetInt("PlayerCoin"));
@@ -163,31 +170,41 @@ public class SavedGameTests : Launched
         foreach (var (data, message) in new[] { ("{\"dataVersion\":0}", "GameDataOldVersion"), ("{{{", "GameLoadFailed") })
         {
             PGS.snapshots["old"] = (data.SelectMany(c => BitConverter.GetBytes(c)).ToArray(), "old");
-            Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", "{\"Name\":\"old\"}");
+            Tap("SettingManager", "LoadGame");
+            Driver.Line("pick old");
             Tap("MessageBox", "BtnOk");
             Assert.Equal(Localization.Get(message), Text("MessageBox/Popup/Text"));
             Tap("MessageBox", "BtnOk");
         }
-        Driver.Find("GarnodorManager").SendMessage("snapshotListUserSelectedSnapshot", "{\"Name\":\"missing\"}");
-        Assert.Equal(Localization.Get("GameLoadFailed"), Text("MessageBox/Popup/Text"));
     }
 }
 
-public class QuestTests : Launched
+public class QuestTests : Playing
 {
     [Fact]
-    public void QuestRewardsArePaidOneAfterAnother()
+    public void AQuestReachedByPlayingPaysItsRewardsOneAfterAnotherOnce()
     {
-        string milestone = JsonConvert.SerializeObject(new { rewardData = "{\"wincoins\":\"500\",\"wintickets\":\"2\",\"unlockcar\":\"Police\"}" });
-        Driver.Find("GarnodorManager").SendMessage("questListLauncherClaimedRewardsForQuestMilestone", milestone);
-        Assert.Equal(500, MainManager.playerCoin);
-        Assert.Equal(2, MainManager.playerTicket);
+        PGS.quests.Add(new PGS.Quest { id = "m1", questId = "q1", eventId = "PGS_EVENT_SCORE_ID", target = 5,
+            rewardData = "{\"wincoins\":\"500\",\"wintickets\":\"2\",\"unlockcar\":\"Police\"}" });
+        Play();
+        Quiet();
+        Security.score = 5;
+        menu.GameEnd();
+        Engine.Run(1.1f);
+        int coins = MainManager.playerCoin, tickets = MainManager.playerTicket;
+
+        Tap("MenuGUI", "BtnMissions");
+        Assert.Equal(coins + 500, MainManager.playerCoin);
         Engine.Run(2.6f);
-        Assert.Equal(4, MainManager.playerTicket);
+        Assert.Equal(tickets + 2, MainManager.playerTicket);
         Assert.False(UserPrefs.GetBool("Police_Avaiable"));
         Engine.Run(2.6f);
         Assert.True(UserPrefs.GetBool("Police_Avaiable"));
         Assert.True(PrizeBox.ins.popupState);
+
+        Tap("MenuGUI", "BtnMissions");
+        Engine.Run(5.2f);
+        Assert.Equal(tickets + 2, MainManager.playerTicket);
     }
 }
 

@@ -1,6 +1,8 @@
-// Stand-in for the Java side of app sharing and the advertising id (mobi.garnodor.tools.Sharing, .Analytics):
-// no app is installed until a test adds its package.
+// Stand-in for the Java side of app sharing (mobi.garnodor.tools.Sharing): the apps installed are the packages
+// that the setting INSTALLED_APPS names (pkg,pkg), and those a test adds.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Android
@@ -10,7 +12,10 @@ namespace Android
     {
         public static readonly HashSet<string> installed = new HashSet<string>();
 
-        public static bool isAppInstalled(string packageName) { return installed.Contains(packageName); }
+        public static bool isAppInstalled(string packageName)
+        {
+            return installed.Contains(packageName) || (Environment.GetEnvironmentVariable("INSTALLED_APPS") ?? string.Empty).Split(',').Contains(packageName);
+        }
 
         internal static void Reset() { installed.Clear(); }
     }
