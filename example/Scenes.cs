@@ -194,7 +194,7 @@ public static class Scenes
         game.busPos = Points("BusPos", world, ("Start", -40, -6), ("Station", -8, -6), ("End", 40, -6));
         game.queuePos = Points("QueuePos", world, Enumerable.Range(0, 6).Select(i => ("Queue", -6f - i, -2f)).ToArray());
         game.pathWayLeft = Points("PathWayLeft", world, ("Walk", -10, -2), ("Crossing0", -10, 7), ("Walk", -10, 17), ("End", -14, 20));
-        game.pathWayRight = Points("PathWayRight", world, ("Walk", 10, -2), ("Walk", 10, 26), ("Crossing1", 10, 27), ("Walk", 10, 38), ("End", 14, 40));
+        game.pathWayRight = Points("PathWayRight", world, ("Walk", 10, -2), ("Crossing0", 10, 7), ("Walk", 10, 26), ("Crossing1", 10, 27), ("Walk", 10, 38), ("End", 14, 40));
         float[] lanesAt = airport ? new[] { 8f, 11f, 14f, 30f, 33f, 36f } : new[] { 10f, 14f, 30f, 34f };
         game.lanes = lanesAt.Select((z, i) => Lane("Lane" + i, world, z, i % 2 == 1, z < 22f ? 0 : 1)).ToArray();
         game.tow = tow;

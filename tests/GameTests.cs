@@ -108,11 +108,14 @@ public class CrashTests : Playing
     }
 
     [Fact]
-    public void ACloseScoreGoesToTheContinueBoxAndAVideoGoesOn()
+    public void ACloseScoreGoesToTheContinueBoxAndAVideoGoesOnWithAnEmptyCar()
     {
         StatsManagerScore(10);
         Play();
         Quiet();
+        Engine.Run(3f);
+        game.Load(2);
+        Assert.Equal("2", Text("MenuGUI/CarBalloon/Balloon/Count"));
         Security.score = 8;
         game.Crash(false);
         Engine.Run(1.1f);
@@ -125,6 +128,10 @@ public class CrashTests : Playing
         Assert.False(MainManager.gameEnded);
         Assert.NotNull(GameManager.ins);
         Assert.Equal(8, Security.score);
+        Assert.False(CarBalloon.ins.state);
+        Engine.Run(3f);
+        game.Load(2);
+        Assert.Equal("2", Text("MenuGUI/CarBalloon/Balloon/Count"));
 
         ILBridge.failNextVideo = true;
         game.Crash(false);

@@ -77,17 +77,29 @@ public class BonusGameTests : Launched
     }
 
     [Fact]
-    public void FindPaysAPrizeFoundThreeTimes()
+    public void FindPaysMorePrizesThanItsTableHoldsAndKeepsItsWeights()
     {
+        int[] weights = FindManager.ins.prizeItems.Select(p => p.percent).ToArray();
+        MainManager.playerTicket = 100;
         Tap("FindManager", "Show");
-        for (int i = 0; i < 9 && !PrizeBox.ins.popupState; i++)
+        int rounds = 0, coins = 0, tickets = 0, cars = 0;
+        for (; rounds <= weights.Length; rounds++)
         {
-            Tap("FindManager", "BtnPrize", "FindManager/Popup/prize" + i);
-            Engine.Run(2.1f);
+            for (int i = 0; !PrizeBox.ins.popupState; i++)
+            {
+                Tap("FindManager", "BtnPrize", "FindManager/Popup/prize" + i);
+                Engine.Run(2.1f);
+            }
+            string message = PrizeBox.ins.msgLabel.text.TrimStart('+');
+            if (!PrizeBox.ins.msgLabel.gameObject.activeSelf) cars++;
+            else if (message.EndsWith("©[-]")) coins += int.Parse(message.Split('[')[0]);
+            else tickets += int.Parse(message.Split('[')[0]);
+            PrizeBox.ins.Close();
         }
-        Assert.True(PrizeBox.ins.popupState);
-        Assert.Equal(1, MainManager.playerTicket + (PrizeBox.ins.msgLabel.text.EndsWith("®[-]") ? -int.Parse(PrizeBox.ins.msgLabel.text.Split('[')[0]) : 0));
-        Assert.All(FindManager.ins.prizeObjs, card => Assert.False(GetChild.Object(card, "Prize").activeSelf));
+        Assert.Equal(weights, FindManager.ins.prizeItems.Select(p => p.percent));
+        Assert.Equal(coins, MainManager.playerCoin);
+        Assert.Equal(100 - rounds + tickets, MainManager.playerTicket);
+        Assert.True(cars <= 1);
     }
 
     [Fact]

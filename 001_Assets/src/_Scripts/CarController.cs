@@ -71,6 +71,7 @@ public class CarController : MonoBehaviour
 		driving = gas = breaking = caught = false;
 		stoppedThisLap = true;
 		currentLane = -1;
+		CarBalloon.ins.Reset();
 	}
 
 	public void Gas(bool gas)

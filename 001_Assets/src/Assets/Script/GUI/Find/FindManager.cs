@@ -172,8 +172,9 @@ public class FindManager : MonoBehaviour {
 				}
 			}
 
-			raffle[randomIndex].percent = 0;
-			choosedItems.Add(raffle[randomIndex]);
+			PrizeItem chosen = raffle[randomIndex];
+			choosedItems.Add(new PrizeItem { id = chosen.id, prizeType = chosen.prizeType, prize = chosen.prize, car = chosen.car });
+			raffle.RemoveAll(item => item.id == chosen.id);
 		}
 
 		
