@@ -48,6 +48,9 @@ public static class Driver
         return !Application.quitting;
     }
 
+    /// <summary>Public members that the game calls itself once a car, coins, a map or a continue is paid or won: no button calls them.</summary>
+    private static readonly HashSet<string> paidFor = new HashSet<string> { "UnlockCar", "UnlockCurrentCar", "UnlockCarProduct", "AddCoin", "AddScore", "PlayGame", "GameContinue" };
+
     /// <summary>A tap: calls a public method of the object's script (not the engine's own) that has it, then runs a frame. GarnodorManager, the
     /// Java side's receiver, takes no taps, and the handler of a button that is not shown or not enabled is refused.</summary>
     public static void Tap(string objectName, string method, string args = "")
@@ -55,6 +58,7 @@ public static class Driver
         GameObject target = Find(objectName);
         if (target == null) { Console.WriteLine("No object " + objectName); return; }
         if (target.GetComponent<GarnodorManager>() != null) { Console.WriteLine("Refused: " + objectName + " hears only the Java side"); return; }
+        if (paidFor.Contains(method)) { Console.WriteLine("Refused: " + method + " on " + objectName + " is no button's handler"); return; }
         var buttons = Engine.All.SelectMany(o => o.GetComponents<UIButton>()).Where(b => b.eventReceiver == target && b.functionName == method).ToList();
         if (buttons.Count > 0 && !buttons.Any(b => b.isEnabled && b.gameObject.activeInHierarchy))
         {

@@ -87,7 +87,7 @@ public class GarageTests : Launched
     {
         var output = new System.IO.StringWriter();
         System.Console.SetOut(output);
-        foreach (string line in new[] { "MenuGUI BtnCars", "MenuGUI ShowCar TankBrown", "MenuGUI BtnCarSelect", "MenuGUI BtnCarCoin",
+        foreach (string line in new[] { "MenuGUI BtnCars", "MenuGUI ShowCar TankBrown", "MenuGUI BtnCarSelect", "MenuGUI BtnCarCoin", "MenuGUI UnlockCar TankBrown",
             "GarnodorManager purchaseSucceeded {\"productId\":\"coins_20000\",\"orderId\":\"x\",\"purchaseToken\":\"y\"}",
             "StoreManager WatchVideoFinish", "SettingManager/Popup/Sounds Set false" })
             Driver.Line(line);
@@ -96,6 +96,7 @@ public class GarageTests : Launched
         Assert.Contains("Refused: MenuGUI BtnCarSelect, MenuGUI/Cars/BottomRight/BtnSelect is not shown", output.ToString());
         Assert.Contains("Refused: MenuGUI BtnCarCoin", output.ToString());
         Assert.Contains("Refused: GarnodorManager hears only the Java side", output.ToString());
+        Assert.Contains("Refused: UnlockCar on MenuGUI is no button's handler", output.ToString());
         Assert.Contains("Refused: WatchVideoFinish on StoreManager is not public", output.ToString());
         Assert.NotEqual("TankBrown", UserPrefs.GetString("CurrentCar"));
         Assert.False(UserPrefs.GetBool("TankBrown_Avaiable"));

@@ -45,7 +45,7 @@ public class UIGrid : MonoBehaviour
     public float cellHeight = 200f;
 }
 
-/// <summary>A button; a click calls eventReceiver's functionName.</summary>
+/// <summary>A button; eventReceiver and functionName name the handler its click calls (the scene names them).</summary>
 public class UIButton : MonoBehaviour
 {
     public bool isEnabled = true;
