@@ -86,12 +86,13 @@ public class GarageTests : Launched
     public void TypedLinesReachOnlyShownButtonsAndPublicHandlers()
     {
         var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
         System.Console.SetOut(output);
         foreach (string line in new[] { "MenuGUI BtnCars", "MenuGUI ShowCar TankBrown", "MenuGUI BtnCarSelect", "MenuGUI BtnCarCoin", "MenuGUI UnlockCar TankBrown",
             "GarnodorManager purchaseSucceeded {\"productId\":\"coins_20000\",\"orderId\":\"x\",\"purchaseToken\":\"y\"}",
             "StoreManager WatchVideoFinish", "SettingManager/Popup/Sounds Set false" })
             Driver.Line(line);
-        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        System.Console.SetOut(console);
 
         Assert.Contains("Refused: MenuGUI BtnCarSelect, MenuGUI/Cars/BottomRight/BtnSelect is not shown", output.ToString());
         Assert.Contains("Refused: MenuGUI BtnCarCoin", output.ToString());
