@@ -10,12 +10,14 @@ public class CoreTests : Fresh
         var stats = new GameObject("StatsManager").AddComponent<StatsManager>();
         foreach (int score in new[] { 10, 30, 20 }) stats.SetScore(Maps.City, score);
         stats.SetScore(Maps.Upstate, 5);
+        foreach (int score in new[] { 1, 2, 3, 3 }) stats.SetScore(Maps.Military, score);
 
         Assert.Equal(30, stats.GetHighScore(Maps.City));
         Assert.Equal(30, stats.GetDailyScore(Maps.City));
         Assert.Equal(20, stats.GetAverageScore(Maps.City));
         Assert.Equal(5, stats.GetHighScore(Maps.Upstate));
         Assert.Equal(5, stats.GetAverageScore(Maps.Upstate));
+        Assert.Equal(2, stats.GetAverageScore(Maps.Military));
         Assert.Equal(0, stats.GetHighScore(Maps.Airport));
     }
 

@@ -26,6 +26,20 @@ public class PlayTests : Playing
         Play();
         Assert.False(Active("MenuGUI/Tutorial"));
     }
+
+    [Fact]
+    public void AnEmergencyVehicleComesAtMostOnceInFiveSeconds()
+    {
+        Play();
+        var seen = new System.Collections.Generic.HashSet<TrafficCar>();
+        for (int i = 0; i < 300; i++)
+        {
+            Engine.Run(0.1f);
+            foreach (TrafficCar car in UnityEngine.Object.FindObjectsOfType(typeof(TrafficCar)))
+                if (car.vehicleType == VehicleTypes.Emergency) seen.Add(car);
+        }
+        Assert.InRange(seen.Count, 1, 7);
+    }
 }
 
 public class DriveTests : Playing
@@ -213,6 +227,16 @@ public class PedestrianTests : Playing
         Assert.All(game.lanes.Where(l => l.groupId == 1), l => Assert.Equal(LaneState.Open, l.light));
         Engine.Run(10f);
         Assert.True(walker == null);
+    }
+
+    [Fact]
+    public void AnEmptyStationStillCallsTheNextPedestrian()
+    {
+        Play();
+        game.CancelInvoke("SendToPathWay");
+        game.stationPeoples.Clear();
+        game.SendMessage("SendToPathWay");
+        Assert.True(game.IsInvoking("SendToPathWay"));
     }
 }
 

@@ -46,6 +46,22 @@ public class DailyBonusTests : Launched
         Assert.Equal(150, MainManager.playerCoin);
         Assert.Equal(1, UserPrefs.GetInt("LastBonusDay"));
     }
+
+    [Fact]
+    public void ALaterWeekShowsAndPaysItsBigPrizeOnItsSeventhDayOnly()
+    {
+        UserPrefs.SetInt("LastBonusDay", 8);
+        UserPrefs.SetString("NextBonusDate", DateTime.Now.ToShortDateString());
+        PlayerPrefs.Save();
+        NewProcess();
+        Driver.Launch();
+        Engine.Run(1.1f);
+        Assert.Equal("2®", Text("DailyBonus/Popup/Day2/Ticket"));
+        Assert.Equal("3®", Text("DailyBonus/Popup/Day7/Ticket"));
+        Tap("DailyBonus", "BtnReward");
+        Assert.Equal(4, MainManager.playerTicket);
+        Assert.Equal(350, MainManager.playerCoin);
+    }
 }
 
 public class BonusGameTests : Launched
@@ -61,7 +77,9 @@ public class BonusGameTests : Launched
 
         Tap("WheelManager", "BtnRotate");
         Assert.Equal(1, MainManager.playerTicket);
+        SoundManager.ins.StopAllSounds();
         Tap("WheelManager", "Quickly");
+        Assert.True(SoundManager.ins.pool.Single(p => p.type == AudioType.WHEEL).isPlaying);
         Engine.Run(4.8f);
         Assert.False(PrizeBox.ins.popupState);
         Engine.Run(0.3f);
@@ -115,6 +133,24 @@ public class BonusGameTests : Launched
         Assert.Equal(20000, MainManager.playerCoin);
         Assert.Equal(1, UserPrefs.GetInt("CurrentWord"));
         Assert.Equal("L", Text("WordManager/Popup/Letters/letter0"));
+    }
+
+    [Fact]
+    public void ClosingTheWordWhileItsLetterFliesKeepsTheLetterAndDealsNewCards()
+    {
+        string letter = Text("WordManager/Popup/Cards/card0/letter");
+        Tap("WordManager", "Show");
+        Tap("WordManager", "BtnCard", "card0");
+        for (int i = 0; i < 100 && WordManager.ins.popupState; i++)
+        {
+            Engine.Run(0.1f);
+            Tap("WordManager", "Close");
+        }
+        Engine.Run(3f);
+        Assert.True(UserPrefs.GetBool("TAXI_" + letter));
+        Tap("WordManager", "Show");
+        Tap("WordManager", "BtnCard", "card1");
+        Assert.Equal(0, MainManager.playerTicket);
     }
 
     [Fact]
@@ -198,6 +234,12 @@ public class MessageTypeTests : Launched
         Assert.Equal(Localization.Get("Cancel"), Text("MessageBox/Popup/ButtonCancel/Text"));
         Tap("MessageBox", "BtnCancel");
         Assert.Equal(1, cancelled);
+
+        MessageBox.Show("NotEnoughTickets", MessageBoxTypes.YesNo, AlertTypes.Warning);
+        MessageBox.messageOk += () => cancelled = -1;
+        MessageBox.messageCancel += () => cancelled++;
+        Driver.Line("key Escape");
+        Assert.Equal(2, cancelled);
 
         MessageBox.Show("GameSaved", MessageBoxTypes.OnlyCancel, AlertTypes.Info);
         Assert.Equal(Localization.Get("Cancel"), Text("MessageBox/Popup/ButtonFull/Text"));

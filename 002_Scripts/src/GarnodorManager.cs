@@ -70,7 +70,7 @@ public class GarnodorManager : MonoBehaviour
 
     public delegate void incrementAchievementFailedEventDelegate(string achievementID);
 
-    public static event incrementAchievementSucceededEventDelegate incrementAchievementFailedEvent;
+    public static event incrementAchievementFailedEventDelegate incrementAchievementFailedEvent;
 
     public delegate void submitScoreFailedEventDelegate(int errorCode);
 

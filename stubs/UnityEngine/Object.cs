@@ -206,6 +206,7 @@ namespace UnityEngine
         internal object waitFor;
         internal float resumeAt;
         internal bool done;
+        internal string method;
     }
 
     public class MonoBehaviour : Behaviour
@@ -225,6 +226,18 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in Engine.coroutines) if (c.routine == routine) c.done = true;
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            Coroutine c = StartCoroutine((IEnumerator)Messages.Methods(GetType(), methodName).First(m => m.GetParameters().Length == 0).Invoke(this, null));
+            c.method = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.method == methodName) c.done = true;
         }
 
         public void StopAllCoroutines()

@@ -307,7 +307,7 @@ public class WordManager : MonoBehaviour
             tempObj.localScale = Vector3.MoveTowards(tempObj.localScale, new Vector3(0.4f, 0.4f, 0.4f), Time.deltaTime * 3);
             if (!popupState)
             {
-                yield break;
+                break;
             }
             yield return new WaitForEndOfFrame();
         }

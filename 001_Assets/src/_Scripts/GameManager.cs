@@ -158,8 +158,8 @@ public class GameManager : MonoBehaviour
 			}
 			stationPeoples.Remove(transferedPeople);
 			RefreshPeopleQueue();
-			Invoke("SendToPathWay", Random.Range(20f, 20f + 30f / MainManager.difficulty));
 		}
+		Invoke("SendToPathWay", Random.Range(20f, 20f + 30f / MainManager.difficulty));
 	}
 
 	public void StopLanes(int groupId)
@@ -294,8 +294,8 @@ public class GameManager : MonoBehaviour
 	{
 		if (!MainManager.gameEnded)
 		{
-			StopCoroutine(CallTowCoroutine());
-			StartCoroutine(CallTowCoroutine());
+			StopCoroutine("CallTowCoroutine");
+			StartCoroutine("CallTowCoroutine");
 		}
 	}
 
@@ -314,7 +314,7 @@ public class GameManager : MonoBehaviour
 
 		TrafficCar car = ((GameObject)Instantiate(tow)).GetComponent<TrafficCar>();
 		car.gameObject.SetActive(true);
-		car.lane = lanes[CarController.ins.currentLane];
+		car.lane = lanes[index];
 		car.Drive(chanceLength * 2);
 		car.lane.cars.Add(car);
 		car.lane.lastAddedTime = Time.time;
@@ -360,7 +360,7 @@ public class GameManager : MonoBehaviour
 				if (Time.time - ambulanceTimer < 5f)
 				{
 					CreateTraffic();
-					yield return false;
+					yield break;
 				}
 				else
 				{

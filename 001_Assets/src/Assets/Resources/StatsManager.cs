@@ -103,7 +103,9 @@ public class StatsManager : MonoBehaviour
         int totalGame = UserPrefs.GetInt(map + "TotalPlay", 0) + 1;
         UserPrefs.SetInt(map + "TotalPlay", totalGame);
         int currentAverage = UserPrefs.GetInt(map + "AverageScore", 0);
-        int averageScore = ((currentAverage * (totalGame - 1)) + score) / (totalGame);
+        int totalScore = UserPrefs.GetInt(map + "TotalScore", currentAverage * (totalGame - 1)) + score;
+        UserPrefs.SetInt(map + "TotalScore", totalScore);
+        int averageScore = totalScore / (totalGame);
         UserPrefs.SetInt(map + "AverageScore", averageScore);
 
         //play center achievements

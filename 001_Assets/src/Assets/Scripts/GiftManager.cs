@@ -486,6 +486,7 @@ public class GiftManager : MonoBehaviour
                     photo.width = 70;
                     photo.height = 70;
                 }
+                www.Dispose();
 
                 yield break;
             }

@@ -229,6 +229,10 @@ public static class MainManager
                 AndroidJavaObject idInfo = advertisingClass.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", unityActivity);
 
                 retVal = idInfo.Call<string>("getId");
+                idInfo.Dispose();
+                advertisingClass.Dispose();
+                unityActivity.Dispose();
+                unityClass.Dispose();
             }
             catch (System.Exception)
             {

@@ -282,7 +282,7 @@ public class MenuManager : MonoBehaviour
 				{
 					GetChild.Object(boxes, "Balloon").SetActive(false);
 				}
-				GetChild.Object(boxes, "BoxRate").SetActive(false);
+				GetChild.Object(boxes, "BoxRate").SetActive(true);
 				MainManager.rateShow++;
 				boxShown = true;
 				Analytics.LogEvent("Kutular", "Yorum Yap", "Gösterildi");

@@ -128,7 +128,7 @@ public class SoundManager : MonoBehaviour
     {
         if(!sounds) return;
         
-        if(audioList[audioType].isPlaying)
+        if(!audioList[audioType].isPlaying)
             audioList[audioType].Play(1, pitch);
         else
             audioList[audioType].SetPitch(pitch);

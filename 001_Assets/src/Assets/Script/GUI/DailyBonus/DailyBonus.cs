@@ -78,8 +78,9 @@ public class DailyBonus : MonoBehaviour {
 
 			nextBonusDate = UnbiasedTime.Instance.Now().Date.AddDays (1);
 
-			MainManager.playerTicket += (tickets [Mathf.Clamp (nextBonusDay - 1, 0, tickets.Length - 1)]);
-			MainManager.playerCoin += (coins [Mathf.Clamp (nextBonusDay - 1, 0, coins.Length - 1)]);
+			int index = (nextBonusDay > 7 && weekDay < 7) ? tickets.Length - 2 : nextBonusDay - 1;
+			MainManager.playerTicket += (tickets [Mathf.Clamp (index, 0, tickets.Length - 1)]);
+			MainManager.playerCoin += (coins [Mathf.Clamp (index, 0, coins.Length - 1)]);
 			SoundManager.ins.PlayFromPool (AudioType.UI_SUPRISE);
 
 			RefreshMoneys ();
@@ -171,7 +172,7 @@ public class DailyBonus : MonoBehaviour {
 				coin = coins [Mathf.Clamp (startDay + i - 1, 0, coins.Length - 1)];
 			} else {
 				//Looped Days
-				if (startDay % 6 > 0) {
+				if ((startDay + i) % 7 > 0) {
 					GetChild.Sprite (dayObjects [i], "Icon").spriteName = "coin_prize_2";
 					ticket = tickets [tickets.Length - 2];
 					coin = coins [coins.Length - 2];

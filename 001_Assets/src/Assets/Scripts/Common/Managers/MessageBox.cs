@@ -229,10 +229,10 @@ public class MessageBox : MonoBehaviour {
 	/// </summary>
 	public static void Close(){
 
-		if ((messageType == MessageBoxTypes.OnlyCancel) | (messageType == MessageBoxTypes.OkCancel))
+		if ((messageType == MessageBoxTypes.OnlyCancel) | (messageType == MessageBoxTypes.OkCancel) | (messageType == MessageBoxTypes.YesNo))
 			Cancel();
 
-		else if ((messageType == MessageBoxTypes.OkCancel) | (messageType == MessageBoxTypes.OnlyOk) | (messageType == MessageBoxTypes.YesNo))
+		else if ((messageType == MessageBoxTypes.OkCancel) | (messageType == MessageBoxTypes.OnlyOk))
 			Ok();
 
 		else
