@@ -61,11 +61,6 @@ public class MenuManager : MonoBehaviour
 	private int lastBoxTime;
 	private static MenuManager _ins;
 
-	public MenuManager()
-		: base()
-	{
-	}
-
 	public static MenuManager ins
 	{
 		get
@@ -86,7 +81,7 @@ public class MenuManager : MonoBehaviour
 
 	private void Start()
 	{
-		Debug.Log("lordetec--MenuManager--Start" + base.gameObject.name + "底部：" + footerButtons.gameObject.name);
+		Debug.Log("lordetec--MenuManager--Start" + gameObject.name + "底部：" + footerButtons.gameObject.name);
 		UIGrid grid = footerButtons.GetComponent<UIGrid>();
 		grid.cellWidth = (float)Screen.width / (float)Screen.height * 55f + 55f;
 		footerButtons.GetComponent<UIGrid>().enabled = true;
@@ -225,29 +220,29 @@ public class MenuManager : MonoBehaviour
 			}
 			if (UserPrefs.GetBool(map.ToString(), i <= 0))
 			{
-				GetChild.Object(this.maps[i], "BtnBuy").SetActive(false);
-				GetChild.Object(this.maps[i], "BtnPlay").SetActive(true);
-				GetChild.Object(this.maps[i], "lock").SetActive(false);
-				GetChild.Object(this.maps[i], "score").SetActive(true);
-				GetChild.Label(this.maps[i], "score").text = StatsManager.ins.GetHighScore(map).ToString();
+				GetChild.Object(maps[i], "BtnBuy").SetActive(false);
+				GetChild.Object(maps[i], "BtnPlay").SetActive(true);
+				GetChild.Object(maps[i], "lock").SetActive(false);
+				GetChild.Object(maps[i], "score").SetActive(true);
+				GetChild.Label(maps[i], "score").text = StatsManager.ins.GetHighScore(map).ToString();
 			}
 			else
 			{
-				GetChild.Object(this.maps[i], "BtnBuy").SetActive(true);
-				GetChild.Object(this.maps[i], "BtnPlay").SetActive(false);
-				GetChild.Object(this.maps[i], "lock").SetActive(true);
-				GetChild.Object(this.maps[i], "score").SetActive(false);
+				GetChild.Object(maps[i], "BtnBuy").SetActive(true);
+				GetChild.Object(maps[i], "BtnPlay").SetActive(false);
+				GetChild.Object(maps[i], "lock").SetActive(true);
+				GetChild.Object(maps[i], "score").SetActive(false);
 				if (map == Maps.Airport)
 				{
-					GetChild.Label(this.maps[i], "BtnBuy", "Label").text = $"{airportPrice:n0}[FED518]©[-]";
+					GetChild.Label(maps[i], "BtnBuy", "Label").text = $"{airportPrice:n0}[FED518]©[-]";
 				}
 				else if (map == Maps.Military)
 				{
-					GetChild.Label(this.maps[i], "BtnBuy", "Label").text = $"{militaryPrice:n0}[FED518]©[-]";
+					GetChild.Label(maps[i], "BtnBuy", "Label").text = $"{militaryPrice:n0}[FED518]©[-]";
 				}
 				else if (map == Maps.Upstate)
 				{
-					GetChild.Label(this.maps[i], "BtnBuy", "Label").text = $"{upstatePrice:n0}[FED518]©[-]";
+					GetChild.Label(maps[i], "BtnBuy", "Label").text = $"{upstatePrice:n0}[FED518]©[-]";
 				}
 			}
 		}

@@ -97,7 +97,7 @@ public class DailyBonus : MonoBehaviour {
 		lastBonusDay = UserPrefs.GetInt ("LastBonusDay", 0);
 
 		DateTime myDateTime = UnbiasedTime.Instance.Now(); // Today
-		if (myDateTime.Date == this.nextBonusDate.Date) {
+		if (myDateTime.Date == nextBonusDate.Date) {
 			canClaim = true;
 		} else if (UnbiasedTime.Instance.Now().Date < nextBonusDate.Date) {
 			canClaim = false;
