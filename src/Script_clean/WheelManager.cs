@@ -178,9 +178,9 @@ public class WheelManager : MonoBehaviour
 
     public void BtnRotate()
     {
-        if (MainManager.playerTicket >= 1)
+        if (MainManager.playerTicket >= gamePrice)
         {
-            MainManager.playerTicket--;
+            MainManager.playerTicket -= gamePrice;
             MenuManager.ins.RefreshCoin();
             Spin();
         }

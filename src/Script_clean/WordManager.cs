@@ -216,9 +216,9 @@ public class WordManager : MonoBehaviour
 
         if (!gameReady)
         {
-            if (MainManager.playerTicket >= 1)
+            if (MainManager.playerTicket >= gamePrice)
             {
-                MainManager.playerTicket--;
+                MainManager.playerTicket -= gamePrice;
                 MenuManager.ins.RefreshCoin();
                 gameReady = true;
             }

@@ -677,9 +677,9 @@ public class MenuManager : MonoBehaviour
 		{
 			PlayGame(Maps.Upstate);
 		}
-		else if (MainManager.playerCoin >= 1000)
+		else if (MainManager.playerCoin >= upstatePrice)
 		{
-			MainManager.playerCoin -= 1000;
+			MainManager.playerCoin -= upstatePrice;
 			UserPrefs.SetBool(Maps.Upstate.ToString(), boo: true);
 			RefreshCoin();
 			InitMaps();
@@ -702,9 +702,9 @@ public class MenuManager : MonoBehaviour
 		{
 			PlayGame(Maps.Military);
 		}
-		else if (MainManager.playerCoin >= 10000)
+		else if (MainManager.playerCoin >= militaryPrice)
 		{
-			MainManager.playerCoin -= 10000;
+			MainManager.playerCoin -= militaryPrice;
 			UserPrefs.SetBool(Maps.Military.ToString(), boo: true);
 			RefreshCoin();
 			InitMaps();
@@ -727,9 +727,9 @@ public class MenuManager : MonoBehaviour
 		{
 			PlayGame(Maps.Airport);
 		}
-		else if (MainManager.playerCoin >= 20000)
+		else if (MainManager.playerCoin >= airportPrice)
 		{
-			MainManager.playerCoin -= 20000;
+			MainManager.playerCoin -= airportPrice;
 			UserPrefs.SetBool(Maps.Airport.ToString(), boo: true);
 			RefreshCoin();
 			InitMaps();
@@ -1176,7 +1176,7 @@ public class MenuManager : MonoBehaviour
 
 	public void BtnMoreGames()
 	{
-		Application.OpenURL("market://search?q=pub:Garnodor");
+		Application.OpenURL(MainManager.moreGamesUrl);
 		Analytics.LogEvent("Menu Butonları", "Diğer Oyunlar", string.Empty);
 	}
 

@@ -92,7 +92,7 @@ public class OnlineSettings : MonoBehaviour {
 			WWWForm form = new WWWForm();
 			form.AddField("os", "android");
 			form.AddField("name", MainManager.playerName);
-			form.AddField("game_version", "36");
+			form.AddField("game_version", MainManager.gameVersionCode.ToString());
 			form.AddField("advertising_id", CyraRex.Analytics.AdvertisingID);
 			form.AddField("token", MainManager.pushToken);
 			form.AddField("referrer", MainManager.referrer);

@@ -42,7 +42,7 @@ public class PrizeBox : MonoBehaviour {
 		if (item.prizeType == PrizeTypes.Coin){
 
 			msgLabel.gameObject.SetActive(true);
-			msgLabel.text = "+"+item.prize + "[" + "FED518" + "]©[-]";
+			msgLabel.text = "+"+item.prize + "[FED518]©[-]";
 
 			carShowCamera.depth = 2; 
 			carShow.SetActive(false);
@@ -73,7 +73,7 @@ public class PrizeBox : MonoBehaviour {
 		else if (item.prizeType == PrizeTypes.Ticket){
 
 			msgLabel.gameObject.SetActive(true);
-			msgLabel.text = item.prize + "[" + "5bac2f" + "]®[-]";
+			msgLabel.text = item.prize + "[5bac2f]®[-]";
 			
 			carShowCamera.depth = 2; 
 			carShow.SetActive(false);

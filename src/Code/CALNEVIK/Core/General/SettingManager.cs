@@ -264,7 +264,7 @@ public class SettingManager : MonoBehaviour
     {
         if(PlayCenter.IsSignedIn())
         {
-            PGS.ShowSnapshotList(10, "Loop Taxi "+Localization.Get("GameRecords"), true, true);
+            PGS.ShowSnapshotList(10, MainManager.gameName+" "+Localization.Get("GameRecords"), true, true);
         }
         else
         {
