@@ -88,7 +88,7 @@ public class WheelManager : MonoBehaviour
             GameObject obj = Instantiate(itemObj) as GameObject;
             obj.transform.parent = listParent;
             obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = new Vector3(i * 205 - prizeItems.Length / 2 * 205, 0, 0); ;
+            obj.transform.localPosition = new Vector3(i * 205 - prizeItems.Length / 2 * 205, 0, 0);
             obj.SetActive(true);
 
             GetChild.Sprite(obj, "background").color = colors[c];

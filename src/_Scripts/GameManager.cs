@@ -84,12 +84,12 @@ public class GameManager : MonoBehaviour
 		busPosList = new Transform[busPos.transform.childCount];
 		for (int i = 0; i < busPosList.Length; i++)
 		{
-			busPosList[i] = busPos.transform.GetChild(i).transform;
+			busPosList[i] = busPos.transform.GetChild(i);
 		}
 		queuePosList = new Transform[queuePos.transform.childCount];
 		for (int i = 0; i < queuePosList.Length; i++)
 		{
-			queuePosList[i] = queuePos.transform.GetChild(i).transform;
+			queuePosList[i] = queuePos.transform.GetChild(i);
 		}
 
 
@@ -211,17 +211,15 @@ public class GameManager : MonoBehaviour
 		{
 			int score = 0;
 			int prize = 0;
-			float times = 0;
 			for (int i = 0; i < peoples.Length; i++)
 			{
 				//yolcularin ineceği yer
-				peoples[i].GetComponent<People>().goingPos = homePos;
-				peoples[i].GetComponent<People>().Descend();
+				peoples[i].goingPos = homePos;
+				peoples[i].Descend();
 
 				//carbaloondaki musteri para
-				prize += peoples[i].GetComponent<People>().prize;
+				prize += peoples[i].prize;
 				score += 1;
-				times++;
 			}
 			goal++;
 			if (goal == MainManager.difficulty * MainManager.difficulty)

@@ -59,7 +59,7 @@ public class StatsManager : MonoBehaviour
         for (int i = 0; i < bars.Length; i++)
         {
             int score = UserPrefs.GetInt(currentMap+"ScoreStats_" + i, 0);
-            float val = (score <= 0) ? 0 : (float)score / (float)maxScore;
+            float val = (score <= 0) ? 0 : (float)score / maxScore;
             bars[i].value = val;
             scores[i].text = score.ToString();
         }
@@ -105,7 +105,7 @@ public class StatsManager : MonoBehaviour
         int currentAverage = UserPrefs.GetInt(map + "AverageScore", 0);
         int totalScore = UserPrefs.GetInt(map + "TotalScore", currentAverage * (totalGame - 1)) + score;
         UserPrefs.SetInt(map + "TotalScore", totalScore);
-        int averageScore = totalScore / (totalGame);
+        int averageScore = totalScore / totalGame;
         UserPrefs.SetInt(map + "AverageScore", averageScore);
 
         //play center achievements

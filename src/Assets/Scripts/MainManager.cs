@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;											// using System stuffs
 using CyraRex;
 
 public static class MainManager
@@ -331,7 +330,7 @@ public static class MainManager
                 && System.DateTime.Today.DayOfWeek != System.DayOfWeek.Friday)
             {
                 int seconds = (int)System.DateTime.Today.Next(System.DayOfWeek.Saturday).Subtract(System.DateTime.Today).TotalSeconds;
-                saturdayPushID = Notification.scheduleNotification((long)seconds, gameName, Localization.Get("Pushmessage"), Localization.Get("Pushmessage"), "push4", "small_notification", string.Empty, -1);
+                saturdayPushID = Notification.scheduleNotification(seconds, gameName, Localization.Get("Pushmessage"), Localization.Get("Pushmessage"), "push4", "small_notification", string.Empty, -1);
             }
         }
     }

@@ -83,8 +83,8 @@ public class MenuManager : MonoBehaviour
 	{
 		Debug.Log("lordetec--MenuManager--Start" + gameObject.name + "底部：" + footerButtons.gameObject.name);
 		UIGrid grid = footerButtons.GetComponent<UIGrid>();
-		grid.cellWidth = (float)Screen.width / (float)Screen.height * 55f + 55f;
-		footerButtons.GetComponent<UIGrid>().enabled = true;
+		grid.cellWidth = (float)Screen.width / Screen.height * 55f + 55f;
+		grid.enabled = true;
 		GetChild.Sprite(footerButtons, "BtnAchievements").spriteName = "icon_achievements";
 		GetChild.Sprite(footerButtons, "BtnLeaderboards").spriteName = "icon_leaderboard";
 		GetChild.Sprite(footerButtons, "BtnAchievements").MakePixelPerfect();
@@ -195,7 +195,7 @@ public class MenuManager : MonoBehaviour
 			Object.Destroy(pivot.GetChild(i).gameObject);
 		}
 		GameObject car = Object.Instantiate(Resources.Load("Cars/" + currentCarName)) as GameObject;
-		car.transform.parent = GetChild.Object(carShow, "CarPivot").transform;
+		car.transform.parent = pivot;
 		car.transform.localPosition = Vector3.zero;
 		car.transform.localRotation = Quaternion.identity;
 		car.transform.localScale = Vector3.one;
@@ -805,7 +805,7 @@ public class MenuManager : MonoBehaviour
 			{
 				Invoke("GameOver", 1f);
 			}
-			else if ((float)Security.score >= Mathf.Round(highScore * 0.8f))
+			else if (Security.score >= Mathf.Round(highScore * 0.8f))
 			{
 				Invoke("Continue", 1f);
 			}
@@ -922,9 +922,9 @@ public class MenuManager : MonoBehaviour
 		selectedCarName = currentCar.name;
 		Debug.Log("lordetec--当前的车辆：" + selectedCarName + "是否解锁:" + currentCar.avaiable + "价格：" + currentCar.price);
 		carName.text = Localization.Get(currentCar.name);
-		speedSlider.GetComponent<UISlider>().value = (float)currentCar.speed * 0.01f;
+		speedSlider.GetComponent<UISlider>().value = currentCar.speed * 0.01f;
 		GetChild.Label(speedSlider, "value").text = (currentCar.speed * 2).ToString();
-		passengerSlider.GetComponent<UISlider>().value = (float)currentCar.capacity * 0.05f;
+		passengerSlider.GetComponent<UISlider>().value = currentCar.capacity * 0.05f;
 		GetChild.Label(passengerSlider, "value").text = currentCar.capacity.ToString();
 		int giftState = UserPrefs.GetInt(currentCar.name + "_Gift");
 		if (currentCar.avaiable)
@@ -975,7 +975,7 @@ public class MenuManager : MonoBehaviour
 	public void BtnCarCoin()
 	{
 		Debug.Log("lordetec--MenuManager--BtnCarCoin");
-		if (!(currentCar != null))
+		if (currentCar == null)
 		{
 			return;
 		}
@@ -1349,8 +1349,8 @@ public class MenuManager : MonoBehaviour
 		footerButtons.transform.Find("FreeOffers/BtnInvite").gameObject.SetActive(false);
 		Vector3 localPosition = footerButtons.transform.Find("BtnGiftBox").localPosition;
 		footerButtons.transform.Find("BtnStore").localPosition = localPosition;
-		footerButtons.transform.Find("FreeOffers/BtnInvite").localScale = (Vector3.zero);
-		footerButtons.transform.Find("FreeOffers/Balloon").localScale = (Vector3.zero);
+		footerButtons.transform.Find("FreeOffers/BtnInvite").localScale = Vector3.zero;
+		footerButtons.transform.Find("FreeOffers/Balloon").localScale = Vector3.zero;
 		carsGui.transform.Find("BottomLeft/BtnSendGift").gameObject.SetActive(false);
 		Debug.Log("lordetec--MenuManager--Cars:" + carsGui.gameObject.name);
 	}

@@ -116,7 +116,7 @@ public class PrizeBox : MonoBehaviour {
 			
 			GameObject car = Instantiate(Resources.Load("Cars/" + item.car)) as GameObject;
 			
-			car.transform.parent = GetChild.Object(carShow, "CarPivot").transform;
+			car.transform.parent = carParent;
 			car.transform.localPosition = Vector3.zero;
 			car.transform.localRotation = Quaternion.identity;
 			car.transform.localScale = Vector3.one;

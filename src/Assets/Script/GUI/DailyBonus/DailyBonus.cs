@@ -79,8 +79,8 @@ public class DailyBonus : MonoBehaviour {
 			nextBonusDate = UnbiasedTime.Instance.Now().Date.AddDays (1);
 
 			int index = (nextBonusDay > 7 && weekDay < 7) ? tickets.Length - 2 : nextBonusDay - 1;
-			MainManager.playerTicket += (tickets [Mathf.Clamp (index, 0, tickets.Length - 1)]);
-			MainManager.playerCoin += (coins [Mathf.Clamp (index, 0, coins.Length - 1)]);
+			MainManager.playerTicket += tickets [Mathf.Clamp (index, 0, tickets.Length - 1)];
+			MainManager.playerCoin += coins [Mathf.Clamp (index, 0, coins.Length - 1)];
 			SoundManager.ins.PlayFromPool (AudioType.UI_SUPRISE);
 
 			RefreshMoneys ();
@@ -165,7 +165,7 @@ public class DailyBonus : MonoBehaviour {
 					GetChild.Sprite (dayObjects [i], "Icon").spriteName = "coin_prize_1";
 				} else if (i == 3 || i == 4 || i == 5) {
 					GetChild.Sprite (dayObjects [i], "Icon").spriteName = "coin_prize_2";
-				} else if (i == 1 || i == 6) {
+				} else if (i == 6) {
 					GetChild.Sprite (dayObjects [i], "Icon").spriteName = "coin_prize_3";
 				}
 				ticket = tickets [Mathf.Clamp (startDay + i - 1, 0, tickets.Length - 1)];

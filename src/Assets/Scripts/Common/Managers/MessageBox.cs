@@ -232,7 +232,7 @@ public class MessageBox : MonoBehaviour {
 		if ((messageType == MessageBoxTypes.OnlyCancel) | (messageType == MessageBoxTypes.OkCancel) | (messageType == MessageBoxTypes.YesNo))
 			Cancel();
 
-		else if ((messageType == MessageBoxTypes.OkCancel) | (messageType == MessageBoxTypes.OnlyOk))
+		else if (messageType == MessageBoxTypes.OnlyOk)
 			Ok();
 
 		else
