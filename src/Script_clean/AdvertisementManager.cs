@@ -10,16 +10,16 @@ public class MyAdvertisementManager
         Debug.Log("lumo--弹出插屏广告：" + indexborder);
         if (Random.Range(0, 10) < indexborder)
         {
-            AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-            jc3.CallStatic("mediaLoadInter");
+            AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+            bridge.CallStatic("mediaLoadInter");
         }
     }
 
     public static void OnShowBannerAds(bool istop)
     {
         Debug.Log("lumo--弹出Banner广告：" + istop.ToString());
-        AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-        jc3.CallStatic("mediaLoadBanner", istop);
+        AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+        bridge.CallStatic("mediaLoadBanner", istop);
     }
 
     public static void OnShowNativeAds(int indexborder)
@@ -27,29 +27,29 @@ public class MyAdvertisementManager
         Debug.Log("lumo--弹出原生插屏广告：" + indexborder);
         if (Random.Range(0, 10) < indexborder)
         {
-            AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-            jc3.CallStatic("mediaLoadNative");
+            AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+            bridge.CallStatic("mediaLoadNative");
         }
     }
 
     public static int OnGetMediaFlag()
     {
-        AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-        return jc3.CallStatic<int>("getMediaFlag");
+        AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+        return bridge.CallStatic<int>("getMediaFlag");
     }
 
     public static void OnShowVideoAds()
     {
         Debug.Log("lumo--弹出视频广告：");
-        AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-        jc3.CallStatic("mediaLoadVideo");
+        AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+        bridge.CallStatic("mediaLoadVideo");
     }
 
     public static void OnShowConfirmVideoAds()
     {
         Debug.Log("lumo--弹出视频广告：");
-        AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-        jc3.CallStatic("mediaLoadConfirmVideo");
+        AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+        bridge.CallStatic("mediaLoadConfirmVideo");
     }
 
     public static void OnShowScreenVideoAds(int indexborder)
@@ -57,15 +57,15 @@ public class MyAdvertisementManager
         Debug.Log("lumo--弹出全屏视频广告：" + indexborder);
         if (Random.Range(0, 10) < indexborder)
         {
-            AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-            jc3.CallStatic("mediaLoadInterVideo");
+            AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+            bridge.CallStatic("mediaLoadInterVideo");
         }
     }
 
     public static void OnShowLoopBannerAds(bool istop)
     {
         Debug.Log("lumo--弹出LoopBanner广告：" + istop.ToString());
-        AndroidJavaClass jc3 = new AndroidJavaClass("org.roid.sharp.ILBridge");
-        jc3.CallStatic("mediaLoopBanner");
+        AndroidJavaClass bridge = new AndroidJavaClass("org.roid.sharp.ILBridge");
+        bridge.CallStatic("mediaLoopBanner");
     }
 }

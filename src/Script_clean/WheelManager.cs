@@ -80,7 +80,7 @@ public class WheelManager : MonoBehaviour
 
     void Init()
     {
-        int c = 0;
+        int colorIndex = 0;
         prizeObjs = new GameObject[prizeItems.Length];
         // Create wheel items
         for (int i = 0; i < prizeItems.Length; i++)
@@ -91,11 +91,11 @@ public class WheelManager : MonoBehaviour
             obj.transform.localPosition = new Vector3(i * 205 - prizeItems.Length / 2 * 205, 0, 0);
             obj.SetActive(true);
 
-            GetChild.Sprite(obj, "background").color = colors[c];
-            c++;
-            if (c >= colors.Length)
+            GetChild.Sprite(obj, "background").color = colors[colorIndex];
+            colorIndex++;
+            if (colorIndex >= colors.Length)
             {
-                c = 0;
+                colorIndex = 0;
             }
 
             if (prizeItems[i].prizeType == PrizeTypes.Coin)

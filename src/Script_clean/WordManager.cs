@@ -300,18 +300,18 @@ public class WordManager : MonoBehaviour
             }
         }
         Transform target = letters[index].transform;
-        Transform tempObj = GetChild.Object(cards[currentCard], "letter").transform;
-        while (Vector3.Distance(tempObj.position, target.position) > 0.003f)
+        Transform letter = GetChild.Object(cards[currentCard], "letter").transform;
+        while (Vector3.Distance(letter.position, target.position) > 0.003f)
         {
-            tempObj.position = Vector3.MoveTowards(tempObj.position, target.position, Time.deltaTime * 2);
-            tempObj.localScale = Vector3.MoveTowards(tempObj.localScale, new Vector3(0.4f, 0.4f, 0.4f), Time.deltaTime * 3);
+            letter.position = Vector3.MoveTowards(letter.position, target.position, Time.deltaTime * 2);
+            letter.localScale = Vector3.MoveTowards(letter.localScale, new Vector3(0.4f, 0.4f, 0.4f), Time.deltaTime * 3);
             if (!popupState)
             {
                 break;
             }
             yield return new WaitForEndOfFrame();
         }
-        tempObj.gameObject.SetActive(false);
+        letter.gameObject.SetActive(false);
         
         UserPrefs.SetBool(words[currentWord] + "_" + GetChild.Label(cards[currentCard], "letter").text, true);
         InitWord();

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace CyraRex {
     public class General {
         public static void setClipboard(string text) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.General")) {
-                message.CallStatic("setClipboard", text);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.General")) {
+                javaClass.CallStatic("setClipboard", text);
             }
         }
     }
@@ -16,29 +16,29 @@ namespace CyraRex {
     public class Analytics {
         public static string AdvertisingID {
             get {
-                using (var message = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
-                    return message.CallStatic<string>("getAdvertisingID") ?? string.Empty;
+                using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
+                    return javaClass.CallStatic<string>("getAdvertisingID") ?? string.Empty;
                 }
             }
         }
 
         public static void LogScreen(string screenName) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
-                message.CallStatic("logScreen", screenName);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
+                javaClass.CallStatic("logScreen", screenName);
             }
         }
 
         public static void LogEvent(string category, string action, string label) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
-                message.CallStatic("logEvent", category, action, label);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Analytics")) {
+                javaClass.CallStatic("logEvent", category, action, label);
             }
         }
     }
 
     public class Sharing {
         public static bool IsAppInstalled(string packageName) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Sharing")) {
-                return message.CallStatic<bool>("isAppInstalled", packageName);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Sharing")) {
+                return javaClass.CallStatic<bool>("isAppInstalled", packageName);
             }
         }
     }
@@ -46,8 +46,8 @@ namespace CyraRex {
     public class Tools {
         public static string referrer {
             get {
-                using (var message = new AndroidJavaClass("mobi.garnodor.tools.Tools")) {
-                    return message.CallStatic<string>("getReferrer") ?? string.Empty;
+                using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Tools")) {
+                    return javaClass.CallStatic<string>("getReferrer") ?? string.Empty;
                 }
             }
         }
@@ -59,53 +59,53 @@ namespace CyraRex {
 
     public class Mediation {
         public static void Init() {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
-                message.CallStatic("init");
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
+                javaClass.CallStatic("init");
             }
         }
 
         public static void CreateBanner(AdPlacement placement) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
-                message.CallStatic("createBanner", placement.ToString());
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
+                javaClass.CallStatic("createBanner", placement.ToString());
             }
         }
 
         public static void DestroyBanner() {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
-                message.CallStatic("destroyBanner");
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
+                javaClass.CallStatic("destroyBanner");
             }
         }
 
         public static void RequestInterstitial() {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
-                message.CallStatic("requestInterstitial");
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
+                javaClass.CallStatic("requestInterstitial");
             }
         }
 
         public static void DisplayInterstitial() {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
-                message.CallStatic("displayInterstitial");
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Mediation")) {
+                javaClass.CallStatic("displayInterstitial");
             }
         }
     }
 
     public class PGS {
         private static void Call(string method, params object[] args) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
-                message.CallStatic(method, args);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
+                javaClass.CallStatic(method, args);
             }
         }
 
         private static T Read<T>(string method) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
-                string json = message.CallStatic<string>(method);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
+                string json = javaClass.CallStatic<string>(method);
                 return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json);
             }
         }
 
         public static bool IsSignedIn() {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
-                return message.CallStatic<bool>("isSignedIn");
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.PGS")) {
+                return javaClass.CallStatic<bool>("isSignedIn");
             }
         }
 
@@ -214,14 +214,14 @@ namespace CyraRex {
 namespace CyraRex {
     public class Billing {
         public static void Purchase(string productId) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
-                message.CallStatic("purchase", productId);
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
+                javaClass.CallStatic("purchase", productId);
             }
         }
 
         public static void QueryInventory(string[] skus) {
-            using (var message = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
-                message.CallStatic("queryInventory", new object[] { skus });
+            using (var javaClass = new AndroidJavaClass("mobi.garnodor.tools.Billing")) {
+                javaClass.CallStatic("queryInventory", new object[] { skus });
             }
         }
     }

@@ -143,11 +143,11 @@ public class GameManager : MonoBehaviour
 		{
 			count = stationPeoples.Count;
 		}
-		int left = Random.Range(0, count);
+		int index = Random.Range(0, count);
 
-		if (left < stationPeoples.Count && stationPeoples[left])
+		if (index < stationPeoples.Count && stationPeoples[index])
 		{
-			People transferedPeople = stationPeoples[left];
+			People transferedPeople = stationPeoples[index];
 			if (Random.Range(0, 100) > 50)
 			{
 				transferedPeople.GoPathWay(pathWayLeft);
@@ -304,8 +304,8 @@ public class GameManager : MonoBehaviour
 			yield break;
 		}
 		int index = CarController.ins.currentLane;
-		float chanceLength = 10f + MainManager.difficulty * 5f;
-		while (Time.time - lanes[index].lastAddedTime < 2f - chanceLength / 25f)
+		float speed = 10f + MainManager.difficulty * 5f;
+		while (Time.time - lanes[index].lastAddedTime < 2f - speed / 25f)
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -313,7 +313,7 @@ public class GameManager : MonoBehaviour
 		TrafficCar car = ((GameObject)Instantiate(tow)).GetComponent<TrafficCar>();
 		car.gameObject.SetActive(true);
 		car.lane = lanes[index];
-		car.Drive(chanceLength * 2);
+		car.Drive(speed * 2);
 		car.lane.cars.Add(car);
 		car.lane.lastAddedTime = Time.time;
 	}
@@ -329,8 +329,8 @@ public class GameManager : MonoBehaviour
 	private IEnumerator CreateTrafficCoroutine()
 	{
 		int index = Random.Range(0, lanes.Length);
-		float chanceLength = 10f + MainManager.difficulty * 5f + Random.Range(-2f, 2f);
-		while (Time.time - lanes[index].lastAddedTime < 3f - chanceLength / 25f)
+		float speed = 10f + MainManager.difficulty * 5f + Random.Range(-2f, 2f);
+		while (Time.time - lanes[index].lastAddedTime < 3f - speed / 25f)
 		{
 			index = Random.Range(0, lanes.Length);
 			yield return new WaitForEndOfFrame();
@@ -370,9 +370,9 @@ public class GameManager : MonoBehaviour
 			car.lane = lanes[index];
 			if (car.vehicleType == VehicleTypes.Emergency)
 			{
-				chanceLength *= 2;
+				speed *= 2;
 			}
-			car.Drive(chanceLength);
+			car.Drive(speed);
 			car.lane.cars.Add(car);
 			car.lane.lastAddedTime = Time.time;
 		}

@@ -153,11 +153,11 @@ public class GiftManager : MonoBehaviour
             SoundManager.ins.PlayFromPool(AudioType.UI_BUTTON);
             
             GameObject garage = GetChild.Object(MenuManager.ins.carsList, "Scroll View", "UIGrid");
-            GameObject chld = GetChild.Object(garage, gift.PayLoad, gift.PayLoad);
+            GameObject car = GetChild.Object(garage, gift.PayLoad, gift.PayLoad);
             
-            if (chld != null)
+            if (car != null)
             {
-                if (chld.transform.GetComponent<CarController>().avaiable)
+                if (car.transform.GetComponent<CarController>().avaiable)
                 {
                     MessageBox.Show(Localization.Get("Warning") + "\n" + Localization.Get("AlreadyHaveVehicle"), MessageBoxTypes.OnlyOk, AlertTypes.Info);
                     PGS.HandleGift(gift.ID, false);
@@ -241,11 +241,11 @@ public class GiftManager : MonoBehaviour
             SoundManager.ins.PlayFromPool(AudioType.UI_BUTTON);
             
             GameObject garage = GetChild.Object(MenuManager.ins.carsList, "Scroll View", "UIGrid");
-            GameObject chld = GetChild.Object(garage, gift.PayLoad, gift.PayLoad);
+            GameObject car = GetChild.Object(garage, gift.PayLoad, gift.PayLoad);
     
-            if (chld != null)
+            if (car != null)
             {
-                if (chld.transform.GetComponent<CarController>().avaiable)
+                if (car.transform.GetComponent<CarController>().avaiable)
                 {
                     PGS.HandleGift(gift.ID, true);
                     UserPrefs.SetInt(gift.PayLoad + "_Gift", 2); // İstek kabul edildi

@@ -26,9 +26,9 @@ public class SoundManager : MonoBehaviour
         sounds = UserPrefs.GetBool("Sounds",true);
         music = UserPrefs.GetBool("Music",true);
 
-        GameObject POOL = new GameObject();
-        POOL.name = "AudioPool";
-        POOL.AddComponent<DontDestroy>();
+        GameObject poolObject = new GameObject();
+        poolObject.name = "AudioPool";
+        poolObject.AddComponent<DontDestroy>();
 
         audioList = new Dictionary<AudioType,AudioPool>();
 
@@ -41,7 +41,7 @@ public class SoundManager : MonoBehaviour
                 AudioClip clip = obj.clips[i];
                 GameObject child = new GameObject();
                 child.name = clip.name;
-                child.transform.parent = POOL.transform;
+                child.transform.parent = poolObject.transform;
                 child.AddComponent<AudioSource>();
                 child.GetComponent<AudioSource>().clip = clip;
                 child.GetComponent<AudioSource>().volume = 1;

@@ -41,8 +41,8 @@ public class DailyBonus : MonoBehaviour {
 		get {
 			string date = UserPrefs.GetString ("NextBonusDate", "-");
 			if (date.Equals ("-")) {
-				DateTime myDate = UnbiasedTime.Instance.Now();
-				date = myDate.AddDays (1).ToShortDateString ();
+				DateTime now = UnbiasedTime.Instance.Now();
+				date = now.AddDays (1).ToShortDateString ();
 				UserPrefs.SetString ("NextBonusDate", date);
 			}
 			
@@ -96,8 +96,8 @@ public class DailyBonus : MonoBehaviour {
 	private void CalculateBonus () {
 		lastBonusDay = UserPrefs.GetInt ("LastBonusDay", 0);
 
-		DateTime myDateTime = UnbiasedTime.Instance.Now(); // Today
-		if (myDateTime.Date == nextBonusDate.Date) {
+		DateTime now = UnbiasedTime.Instance.Now(); // Today
+		if (now.Date == nextBonusDate.Date) {
 			canClaim = true;
 		} else if (UnbiasedTime.Instance.Now().Date < nextBonusDate.Date) {
 			canClaim = false;
@@ -124,8 +124,8 @@ public class DailyBonus : MonoBehaviour {
 		if (popupState) {
 			for (int i = 0; i < 7; i++) {
 				if (i >= weekDay-1) {
-					DateTime myDate = nextBonusDate.Date.AddDays (i - (weekDay - 1));
-					TimeSpan time = myDate - UnbiasedTime.Instance.Now();
+					DateTime day = nextBonusDate.Date.AddDays (i - (weekDay - 1));
+					TimeSpan time = day - UnbiasedTime.Instance.Now();
 					GetChild.Label (dayObjects [i], "Timer").text = string.Format ("{0:00}:{1:00}:{2:00}", time.Hours + time.Days * 24, time.Minutes, time.Seconds);
 				}
 			}

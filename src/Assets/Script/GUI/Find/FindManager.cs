@@ -149,7 +149,7 @@ public class FindManager : MonoBehaviour {
 			}
 		}
 
-		List<PrizeItem> choosedItems = new List<PrizeItem>();
+		List<PrizeItem> chosenItems = new List<PrizeItem>();
 
 		for(int i=0; i < count; i++){
 			int randomIndex = Random.Range (0, raffle.Count);
@@ -159,8 +159,8 @@ public class FindManager : MonoBehaviour {
 
 			while(true){
 				bool duplicate = false;
-				for(int j=0; j<choosedItems.Count; j++){
-					if(choosedItems[j].id == raffle[randomIndex].id){
+				for(int j=0; j<chosenItems.Count; j++){
+					if(chosenItems[j].id == raffle[randomIndex].id){
 						randomIndex = Random.Range(0, raffle.Count);
 						duplicate = true;
 						break;
@@ -173,11 +173,11 @@ public class FindManager : MonoBehaviour {
 			}
 
 			PrizeItem chosen = raffle[randomIndex];
-			choosedItems.Add(new PrizeItem { id = chosen.id, prizeType = chosen.prizeType, prize = chosen.prize, car = chosen.car });
+			chosenItems.Add(new PrizeItem { id = chosen.id, prizeType = chosen.prizeType, prize = chosen.prize, car = chosen.car });
 			raffle.RemoveAll(item => item.id == chosen.id);
 		}
 
 		
-		return choosedItems;
+		return chosenItems;
 	}
 }

@@ -27,26 +27,26 @@ public class WeaponManager : MonoBehaviour {
 		signals.SetActive (true);
 		yield return new WaitForSeconds (1);
 		fireStartTime = Time.time;
-		int laneCount = Random.Range (0, lanes.Length);
+		int laneIndex = Random.Range (0, lanes.Length);
 
 		while (Time.time - fireStartTime < fireTime) {
 			GameObject go = Instantiate (bullet) as GameObject;
 			WeaponBullet wb = go.GetComponent<WeaponBullet>();
 			go.SetActive(true);
 
-			if (lanes [laneCount].rightToLeft) {
-				go.transform.position = lanes [laneCount].rightPos.position;
-				go.transform.rotation = lanes [laneCount].rightPos.rotation;
-				wb.goingPos = lanes[laneCount].leftPos.position;
+			if (lanes [laneIndex].rightToLeft) {
+				go.transform.position = lanes [laneIndex].rightPos.position;
+				go.transform.rotation = lanes [laneIndex].rightPos.rotation;
+				wb.goingPos = lanes[laneIndex].leftPos.position;
 			}
 			else{
-				go.transform.position = lanes [laneCount].leftPos.position;
-				go.transform.rotation = lanes [laneCount].leftPos.rotation;
-				wb.goingPos = lanes[laneCount].rightPos.position;
+				go.transform.position = lanes [laneIndex].leftPos.position;
+				go.transform.rotation = lanes [laneIndex].leftPos.rotation;
+				wb.goingPos = lanes[laneIndex].rightPos.position;
 			}
 			wb.Fire();
 
-			laneCount = Random.Range (0, lanes.Length);
+			laneIndex = Random.Range (0, lanes.Length);
 
 			yield return new WaitForSeconds(0.2f);
 		}

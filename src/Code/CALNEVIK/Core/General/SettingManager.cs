@@ -364,9 +364,9 @@ public class SettingManager : MonoBehaviour
         MessageBox.Show(Localization.Get("Warning")+"\n"+Localization.Get("LoadGameConfirm"),MessageBoxTypes.YesNo,AlertTypes.Warning);
         MessageBox.messageOk += ()=> 
         {
-            char[] data2 = new char[snapshot.Data.Length / sizeof(char)];
-            System.Buffer.BlockCopy(snapshot.Data, 0, data2, 0, snapshot.Data.Length);
-            string dataJson = new string(data2);
+            char[] chars = new char[snapshot.Data.Length / sizeof(char)];
+            System.Buffer.BlockCopy(snapshot.Data, 0, chars, 0, snapshot.Data.Length);
+            string dataJson = new string(chars);
 
             SetAllGameData(dataJson);
             UserPrefs.SetString("CurrentRecordName",snapshot.Metadata.Name);
